@@ -38,6 +38,14 @@ public class PF_AI : MonoBehaviour {
     public float chanceForInstant = 0.3f;
     private float waitTimer = 0.0f;
 
+    /// <summary>
+    /// Tuning given by the game mode: the difficulty's settings, then the character's own if it has
+    /// any. The delays come from the first entry and the scoring weights from the last.
+    /// </summary>
+    public PF_AISettings[] Settings;
+    private float groupWeight = 1.0f;
+    private float distanceWeight = 0.5f;
+
     // System variables
     private bool nextMoveQ = false;
     private bool init = false;
@@ -104,6 +112,7 @@ public class PF_AI : MonoBehaviour {
         blockCounts = new int[8];
         blockGroupCounts = new int[8];
         currentMove = new Move();        
+        ApplySettings();
 
         init = true;
     }
@@ -608,7 +617,7 @@ public class PF_AI : MonoBehaviour {
             attack.value = -1f;
         }
         else {
-            attack.value = GetAttackValueOfCell(attack.cells[0]);        
+            attack.value = GetAttackValueOfCell(attack.cells[0], groupWeight, distanceWeight);        
         }        
 
         return attack;
@@ -720,6 +729,24 @@ public class PF_AI : MonoBehaviour {
             nextMoveQ = true;
         }
         currentMove.Reset();
+    }
+
+    /// <summary>
+    /// waitChance is the chance of a delay, so the rest is the chance to answer at once. distanceH
+    /// is a (negative) score per step, while the attack score subtracts its distance weight.
+    /// </summary>
+    private void ApplySettings() {
+        if(Settings == null || Settings.Length == 0) {
+            return;
+        }
+
+        minDelay = Settings[0].minDelay;
+        maxDelay = Settings[0].maxDelay;
+        chanceForInstant = 1f - Settings[0].waitChance;
+
+        PF_AISettings weights = Settings[Settings.Length - 1];
+        groupWeight = weights.groupSizeH;
+        distanceWeight = -weights.distanceH;
     }
 
     private float GetMoveDelayTime() {

@@ -362,6 +362,7 @@ public class PF_Barrier : MonoBehaviour
 
     public void ShineEffect(float delay, float duration, float totalDuration, int direction)
     {
+        direction = direction == (int)PF_Character.Side.LEFT ? -1 : 1; // the caller passes (int)side
         // A negative direction flips the texture scale, so the start offset of 0.5 keeps the shine
         // sweeping across the same range.
         float initOffsetX = direction < 0 ? 0.5f : 0.0f;

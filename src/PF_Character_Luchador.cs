@@ -110,8 +110,8 @@ public class PF_Character_Luchador : PF_Character {
     {
         if (NextToLine()) {
             foreach (PF_Wave wave in waves) {
-                // The cast value of OppositeSide is added to the column as the step.
-                PF_Cell shiftTarget = PF_Playfield.instance.GetCell( wave.xCoord + (int)OppositeSide(), wave.yCoord );
+                // The step is one column toward the opposite side (-1 for LEFT, +1 for RIGHT).
+                PF_Cell shiftTarget = PF_Playfield.instance.GetCell( wave.xCoord + (OppositeSide() == Side.LEFT ? -1 : 1), wave.yCoord );
 
                 // Stops at the first wave with no target cell; later waves keep their cells and
                 // the achievement count is skipped.
@@ -140,8 +140,8 @@ public class PF_Character_Luchador : PF_Character {
         // speedMod.
         float leapSpeed = cachedDistance / LEAP_DURATIONS;
 
-        // The cast side sets the sign along x.
-        transform.position += (Vector3.right * (int)MySide * Time.deltaTime * leapSpeed * speedMod);
+        // The side sets the sign along x: -1 for LEFT, +1 for RIGHT.
+        transform.position += (Vector3.right * (MySide == Side.LEFT ? -1 : 1) * Time.deltaTime * leapSpeed * speedMod);
     }
 
     public void LeapComplete () // called by animation event or right after the coroutine

@@ -143,7 +143,7 @@ public class PF_GameModeStandard : PF_GameMode
             }
             else
             {
-                PF_AIRevamp aiController = PF_GameplayManager.Players[i].gameObject.AddComponent<PF_AIRevamp>();
+                PF_AI aiController = PF_GameplayManager.Players[i].gameObject.AddComponent<PF_AI>();
                 // Difficulty defaults to 1 and indexes aiSettings, so that array must have an
                 // entry at every level that can be chosen.
                 int difficulty = 1;
@@ -566,7 +566,7 @@ public class PF_GameModeStandard : PF_GameMode
         if (hit)
         {
             // Move game line closer to the player and update text accordingly
-            int multiplier = ((int)target.MySide * attacker.SpacesPerHit);
+            int multiplier = ((target.MySide == PF_Character.Side.LEFT ? -1 : 1) * attacker.SpacesPerHit);
             multiplier *= GameManager.Inverted ? -1 : 1;
             int newLinePosition = PF_GameplayManager.Playfield.LinePosition + multiplier;
 

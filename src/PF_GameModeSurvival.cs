@@ -709,9 +709,9 @@ public class PF_GameModeSurvival : PF_GameMode
 
       if (hit)
       {
-         // The line moves in the direction given by the numeric value of the target's side, a
+         // The line moves toward the target's side (left for LEFT, right for RIGHT), a
          // distance of the attacker's SpacesPerHit.
-         PF_GameplayManager.Playfield.ShiftLine((int)target.MySide * attacker.SpacesPerHit);
+         PF_GameplayManager.Playfield.ShiftLine((target.MySide == PF_Character.Side.LEFT ? -1 : 1) * attacker.SpacesPerHit);
          PF_UI.TakeHitEffect(target.PlayerSlot);
 
 

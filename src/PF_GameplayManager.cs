@@ -156,6 +156,8 @@ public class PF_GameplayManager : Photon.PunBehaviour
 
     public const string CHARACTER_SELECTION = "CharacterSelection";
     public const string PALETTE = "Palette";
+    public const int LEFT = (int)PF_Character.Side.LEFT;
+    public const int RIGHT = (int)PF_Character.Side.RIGHT;
 
     private int connectedPlayers;
     private int clientPlayersSpawned;
@@ -760,7 +762,7 @@ public class PF_GameplayManager : Photon.PunBehaviour
         
     }
 
-    public void DestroyAllWaves(bool explode)
+    public void DestroyAllWaves(bool explode = false)
     {
         // Ends only because DestroyWave takes the wave out of waveList; otherwise this would loop
         // forever on the same wave.

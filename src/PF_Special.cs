@@ -45,7 +45,7 @@ public class PF_Special : MonoBehaviour
             {
                 x -= waves[i].xCoord;
 
-                Node tempNode = waves[i].neighbors[3];
+                SquareNode tempNode = waves[i].neighbors[3];
                 waves[i].neighbors[3] = waves[i].neighbors[1];
                 waves[i].neighbors[1] = tempNode;
 

@@ -230,7 +230,7 @@ public class PF_UI : MonoBehaviour
         instance.levelTitle.text = LocalizationManager.GetTranslation("GENERAL_LEVEL");
     }
 	
-	public static void ShowEndGame(string result, Color textColor, PF_StatsManager.StatKey[] gameStats, PF_StatsManager.StatKey[] playerStats, bool gameOver)
+	public static void ShowEndGame(string result, Color textColor, PF_StatsManager.StatKey[] gameStats, PF_StatsManager.StatKey[] playerStats, bool gameOver = true)
 	{
 		// The menu stays hidden here and is entered only after the delay.
 		instance.endGameMenu.gameObject.SetActive(false);

@@ -1,0 +1,22 @@
+using System;
+
+/// <summary>
+/// The console start: sets the game up at its first scene, then runs one typed command a line
+/// from standard input until the input ends, `quit` is typed or the game asks to quit.
+/// </summary>
+public static class Program
+{
+    public static int Main(string[] args)
+    {
+        string dataFolder = args.Length > 0 ? args[0] : "data";
+        string startScene = args.Length > 1 ? args[1] : "PF_MainMenu";
+        Console.Write(GameHost.Start(dataFolder, startScene));
+
+        string line;
+        while (!GameHost.Finished && (line = Console.ReadLine()) != null)
+        {
+            Console.Write(GameHost.Execute(line));
+        }
+        return 0;
+    }
+}
