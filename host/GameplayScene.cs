@@ -33,7 +33,6 @@ public static class GameplayScene
             for (int i = 1; i < c.palettes.Length; i++)
                 unlockable.Add(c.palettes[i]);
         }
-        unlockable.Sort((a, b) => a.LevelRequired.CompareTo(b.LevelRequired));
         Add<PF_UnlockManager>(Root(roots, "UnlockManager", false)).unlockablePalettes = unlockable.ToArray();
         Add<PF_EnvironmentManager>(Root(roots, "EnvironmentManager", false)).environmentPaths = Prefabs.EnvironmentPaths;
 
@@ -61,14 +60,6 @@ public static class GameplayScene
 
         foreach (GameObject root in roots)
             root.SetActive(true);
-    }
-
-    static GameObject Root(List<GameObject> roots, string name, bool ui)
-    {
-        GameObject go = ui ? new GameObject(name, typeof(RectTransform)) : new GameObject(name);
-        go.SetActive(false);
-        roots.Add(go);
-        return go;
     }
 
     static PF_Playfield Playfield(GameObject go)
@@ -222,7 +213,10 @@ public static class GameplayScene
         hud.playerNames.names = new[] { UI(names, "Name1").AddComponent<Text>(), UI(names, "Name2").AddComponent<Text>() };
         hud.roundMarkers = new PF_RoundMarker[5];
         for (int i = 0; i < hud.roundMarkers.Length; i++)
+        {
             hud.roundMarkers[i] = Add<PF_RoundMarker>(UI(hud.gameObject, "Round" + (i + 1)));
+            hud.roundMarkers[i].check.AddComponent<TMPro.TextMeshProUGUI>().text = "WON";
+        }
         hud.popupGroup = Add<PF_PopupGroup>(UI(hud.gameObject, "Popups"));
         hud.popupGroup.popupPrefab = Prefabs.Popup;
         return hud;

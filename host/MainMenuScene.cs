@@ -45,7 +45,6 @@ public static class MainMenuScene
         ControlMapping(canvas);
 
         PF_MainMenu main = Add<PF_MainMenu>(UI(canvas, "MainMenu"));
-        main.logo = Label(main.gameObject, "Logo", "WAVE CRASH!!").gameObject;
         main.optionObjects = Column(main, "PLAY", "HOW TO PLAY", "OPTIONS", "WANT MORE?", "EXIT");
         main.nodes = new SquareNode[main.optionObjects.Length];
         for (int i = 0; i < main.nodes.Length; i++)
@@ -112,14 +111,6 @@ public static class MainMenuScene
         menu.cursor.AddComponent<TextMeshProUGUI>().text = ">";
         if (menu.optionObjects.Length > 0)
             menu.cursor.transform.SetParent(menu.optionObjects[0].transform, false);
-    }
-
-    static GameObject Root(List<GameObject> roots, string name, bool ui)
-    {
-        GameObject go = ui ? new GameObject(name, typeof(RectTransform)) : new GameObject(name);
-        go.SetActive(false);
-        roots.Add(go);
-        return go;
     }
 
     /// <summary>One labelled row per text, as option objects.</summary>
@@ -218,7 +209,9 @@ public static class MainMenuScene
             player.playerSlot = player.characterSlot = i;
             player.panel = setup.characterPanels[i] = Panel(seat, i);
             setup.setupPlayers[i] = player;
+            // Cursors show once their seat joins.
             setup.characterSelectCursors[i] = Add<PF_CharacterSelectCursor>(Label(gridObject, "Cursor" + (i + 1), "P" + (i + 1)).gameObject);
+            setup.characterSelectCursors[i].gameObject.SetActive(false);
             setup.selectedNodes[i] = grid[0, grid.GetLength(1) - 1];
         }
 

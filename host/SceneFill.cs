@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
@@ -42,7 +41,7 @@ public static class SceneFill
     /// <summary>The engine's own types (UnityEngine, its UI and Video parts, TextMesh Pro).</summary>
     static bool IsEngineType(Type t)
     {
-        return t.Assembly == EngineAssembly && (t.Namespace == "TMPro" || t.Namespace == "UnityEngine" || t.Namespace.StartsWith("UnityEngine."));
+        return t.Assembly == EngineAssembly && (t.Namespace == "TMPro" || t.Namespace == "UnityEngine" || t.Namespace?.StartsWith("UnityEngine.") == true);
     }
 
     static bool IsNull(object value)
@@ -52,7 +51,7 @@ public static class SceneFill
 
     static bool IsSerialized(FieldInfo f)
     {
-        if (f.IsInitOnly || f.IsLiteral || f.IsNotSerialized)
+        if (f.IsInitOnly || f.IsLiteral || f.IsDefined(typeof(NonSerializedAttribute)))
             return false;
         if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null)
             return false;
@@ -69,7 +68,8 @@ public static class SceneFill
             return true;
         if (typeof(Delegate).IsAssignableFrom(t) || t.Namespace?.StartsWith("System") == true)
             return false;
-        return t.IsValueType ? t.Assembly == EngineAssembly || t.IsSerializable : t.IsSerializable;
+        bool marked = t.IsDefined(typeof(SerializableAttribute), false);
+        return marked || (t.IsValueType && t.Assembly == EngineAssembly);
     }
 
     static object Blank(Type t, string name, Component owner)
@@ -107,6 +107,18 @@ public static class SceneFill
                 f.SetValue(plain, Blank(f.FieldType, f.Name, owner));
         }
         return plain;
+    }
+
+    /// <summary>
+    /// A scene root, made inactive: its components get their fields before the builder activates
+    /// the roots, in order, which runs their Awake as a scene load does.
+    /// </summary>
+    public static GameObject Root(List<GameObject> roots, string name, bool ui)
+    {
+        GameObject go = ui ? new GameObject(name, typeof(RectTransform)) : new GameObject(name);
+        go.SetActive(false);
+        roots.Add(go);
+        return go;
     }
 
     /// <summary>

@@ -71,7 +71,7 @@ public class PF_Character_Chameleon : PF_Character {
         swapQ = false;
 
 
-        if (swapCell.IsBlockValid()) {
+        if (curCell.IsBlockValid()) {
             // With no paint left, a swap picks up a color instead of swapping. It refills every
             // charge and consumes the current block.
             if (currentPaints == 0) {
