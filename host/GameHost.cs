@@ -21,10 +21,13 @@ public static class GameHost
         Engine.Init(Path.GetFullPath(dataFolder));
         Finished = false;
         urlsShown = 0;
-        Engine.RegisterScene("PF_MainMenu", MainMenuScene.Build);
+        // The convention start builds the menu scene with its own front menu, each time it loads.
+        bool convention = startScene == "PF_Convention";
+        Engine.RegisterScene("PF_MainMenu", convention ? StartScenes.Convention : MainMenuScene.Build);
         Engine.RegisterScene("PF_Gameplay", GameplayScene.Build);
+        Engine.RegisterScene("PF_Trailer", StartScenes.Trailer);
         Prefabs.Build();
-        SceneManager.LoadScene(startScene);
+        SceneManager.LoadScene(convention ? "PF_MainMenu" : startScene);
         // The load happens at the end of the first frame; Start runs in the second.
         Engine.RunFrames(2);
         return Report("");
@@ -48,6 +51,7 @@ public static class GameHost
                 case "key": Engine.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), w[1], true)); break;
                 case "wait": Engine.RunSeconds(Number(w[1])); return Report("");
                 case "screen": return Report(GameScreen.Render());
+                case "click": Click(w[1]); break;
                 case "quit": Finished = true; return "";
                 default: return "unknown command: " + command.Trim() + "\n";
             }
@@ -59,6 +63,24 @@ public static class GameHost
             output += "error: " + e.Message + "\n";
         }
         return Report(output);
+    }
+
+    /// <summary>A pointer enters and clicks the active object of that name: its EventTrigger entries and Button.onClick run.</summary>
+    static void Click(string name)
+    {
+        GameObject go = GameObject.Find(name);
+        if (go == null)
+            throw new ArgumentException("no active object " + name);
+        UnityEngine.EventSystems.PointerEventData data = new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current);
+        foreach (UnityEngine.EventSystems.EventTrigger t in go.GetComponents<UnityEngine.EventSystems.EventTrigger>())
+        {
+            t.OnPointerEnter(data);
+            t.OnPointerDown(data);
+            t.OnPointerUp(data);
+            t.OnPointerClick(data);
+        }
+        foreach (UnityEngine.UI.Button b in go.GetComponents<UnityEngine.UI.Button>())
+            b.OnPointerClick(data);
     }
 
     static float Number(string s)

@@ -38,6 +38,11 @@ public static class MainMenuScene
         PF_HowToPlayMenu wantMore = Pages(canvas, "WantMore", Texts.WantMorePages);
         PF_HowToPlayMenu bios = Pages(canvas, "CharacterBios", Texts.BioPages());
         rules.returnMenu = bios.returnMenu = howToOptions;
+        // The links page's buttons, reached by a pointer (the host's `click`).
+        string[] links = { "PATREON", "FACEBOOK", "TWITTER", "DISCORD" };
+        UnityEngine.Events.UnityAction[] opens = { wantMore.GoToPatreon, wantMore.GoToFacebook, wantMore.GoToTwitter, wantMore.GoToDiscord };
+        for (int i = 0; i < links.Length; i++)
+            Label(wantMore.conveyor.objects[0], Texts.Name(links[i]), links[i]).gameObject.AddComponent<Button>().onClick.AddListener(opens[i]);
         PF_GameSetupUI setup = GameSetup(canvas);
         PF_GameModeOptionsUI rulesMenu = GameModeOptions(canvas);
         setup.optionsUI = rulesMenu;

@@ -5,8 +5,8 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// What `screen` prints: the scene, every active label in hierarchy order as `path: text`, the
-/// music playing and, in gameplay, the board.
+/// What `screen` prints: the scene, every active label (and slider value) in hierarchy order as `path: text`, the
+/// music playing, the video when one is loaded and, in gameplay, the board.
 /// Board letters: R G B Y P red green blue yellow purple, K black (skull), X gimmick, W wild,
 /// . empty, # barrier, &gt; &lt; a wave and its way; a lower-case letter is a block marked by a swap
 /// cursor (the block picked for a swap, or a tutorial highlight); [ ] marks the left player's
@@ -21,6 +21,10 @@ public static class GameScreen
         foreach (GameObject root in Engine.RootObjects)
             Walk(root.transform, root.name, sb);
         Music(sb);
+        UnityEngine.Video.VideoPlayer video = GameManager.instance != null ? GameManager.VideoPlayer : null;
+        if (video != null && video.clip != null)
+            sb.Append("video: ").Append(video.clip.name).Append(video.isPlaying ? " (playing" : " (stopped")
+              .Append(video.targetCamera != null ? " on " + video.targetCamera.name + ", " : ", no camera, ").Append(video.time.ToString("0.0")).Append(" of ").Append(video.length.ToString("0.0")).Append(" s)\n");
         if (Engine.ActiveScene == "PF_Gameplay" && PF_Playfield.instance != null && PF_Playfield.instance.Cells != null)
             Board(PF_Playfield.instance, sb);
         return sb.ToString();
@@ -32,7 +36,9 @@ public static class GameScreen
             return;
         TMPro.TextMeshProUGUI tmp = t.GetComponent<TMPro.TextMeshProUGUI>();
         Text text = t.GetComponent<Text>();
-        string s = tmp != null && tmp.enabled ? tmp.text : text != null && text.enabled ? text.text : null;
+        Slider slider = t.GetComponent<Slider>();
+        string s = tmp != null && tmp.enabled ? tmp.text : text != null && text.enabled ? text.text
+            : slider != null && slider.enabled ? slider.value.ToString("0.00") : null;
         if (s != null)
         {
             s = Regex.Replace(Regex.Replace(s, "<[^>]*>", ""), @"\s*\n\s*", " / ").Trim();
