@@ -158,12 +158,12 @@ public class PF_ControlMappingUI : MenuBase
         }
         else if (option == (int)Options.CONFIRM) // Confirmed option
         {
+			SaveToProfile(playerName);
 			// Checks exitMessage but sends confirmMessage.
 			if (exitTarget != null && !string.IsNullOrEmpty(exitMessage))
 			{
 				exitTarget.SendMessage(confirmMessage);
 			}
-			SaveToProfile(playerName);
 		}
     }
 
