@@ -12,9 +12,14 @@ public class PF_NetworkManager : Photon.PunBehaviour
     public const string GAME_VERSION = "1";
     public const byte MAX_PLAYERS = 2;
 
+    /// <summary>
+    /// The menu scene is loaded again when a player backs out of online game setup, so the session
+    /// left from there (its room and connection) ends here.
+    /// </summary>
     private void Awake()
     {
         instance = this;
+        PhotonNetwork.Disconnect();
     }
 
     /// <summary>
