@@ -41,6 +41,7 @@ public static class GameHost
             switch (w[0].ToLowerInvariant())
             {
                 case "connect": output = HostInput.ConnectJoystick() + "\n"; break;
+                case "disconnect": HostInput.DisconnectJoystick(w[1]); break;
                 case "press": HostInput.Press(w[1], w[2]); Engine.Frame(); break;
                 case "hold": HostInput.Hold(w[1], w[2]); break;
                 case "release": HostInput.Release(w[1], w[2]); break;

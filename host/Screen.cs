@@ -10,7 +10,8 @@ using UnityEngine.UI;
 /// Board letters: R G B Y P red green blue yellow purple, K black (skull), X gimmick, W wild,
 /// . empty, # barrier, &gt; &lt; a wave and its way; a lower-case letter is a block marked by a swap
 /// cursor (the block picked for a swap, or a tutorial highlight); [ ] marks the left player's
-/// cursor, ( ) the right's; | is the dividing line.
+/// cursor, ( ) the right's; | is the dividing line. With a handicap, the header counts each
+/// side's unbroken shields.
 /// </summary>
 public static class GameScreen
 {
@@ -59,7 +60,11 @@ public static class GameScreen
     {
         int left = Hits(0), right = Hits(1);
         sb.Append("board: line ").Append(field.LinePosition).Append(" of ").Append(field.Width)
-          .Append(", hits left ").Append(left).Append(" right ").Append(right).Append('\n');
+          .Append(", hits left ").Append(left).Append(" right ").Append(right);
+        PF_HandicapShield[,] shields = field.handicapShields;
+        if (shields != null && (shields[0, 0] != null || shields[1, 0] != null))
+            sb.Append(", shields left ").Append(Shields(shields, 0)).Append(" right ").Append(Shields(shields, 1));
+        sb.Append('\n');
         HashSet<PF_Cell> marked = new HashSet<PF_Cell>();
         foreach (PF_SwapCursor s in Object.FindObjectsOfType<PF_SwapCursor>())
         {
@@ -83,6 +88,18 @@ public static class GameScreen
             }
             sb.Append('\n');
         }
+    }
+
+    /// <summary>The handicap shields of a side that are not broken yet.</summary>
+    static int Shields(PF_HandicapShield[,] shields, int side)
+    {
+        int n = 0;
+        for (int i = 0; i < shields.GetLength(1); i++)
+        {
+            if (shields[side, i] != null && shields[side, i].HP > 0)
+                n++;
+        }
+        return n;
     }
 
     static char Letter(PF_Cell cell, int x, int y)
