@@ -9,7 +9,8 @@ using UnityEngine.UI;
 /// music playing and, in gameplay, the board.
 /// Board letters: R G B Y P red green blue yellow purple, K black (skull), X gimmick, W wild,
 /// . empty, # barrier, &gt; &lt; a wave and its way; a lower-case letter is a block marked by a swap
-/// cursor (the block picked for a swap, or a tutorial highlight); [ ] marks the left player's
+/// cursor (the block picked for a swap, or a tutorial highlight) or outlined (a group that pays
+/// for a special, or a tutorial highlight); [ ] marks the left player's
 /// cursor, ( ) the right's; | is the dividing line.
 /// </summary>
 public static class GameScreen
@@ -76,7 +77,7 @@ public static class GameScreen
                     sb.Append('|');
                 PF_Cell cell = field.GetCell(x, y);
                 char c = Letter(cell, x, y);
-                if (marked.Contains(cell))
+                if (marked.Contains(cell) || (cell.block != null && System.Array.Exists(cell.block.outlines, o => o.activeSelf)))
                     c = char.ToLowerInvariant(c);
                 int side = CursorSide(cell);
                 sb.Append(side == 0 ? '[' : side == 1 ? '(' : ' ').Append(c).Append(side == 0 ? ']' : side == 1 ? ')' : ' ');
