@@ -201,7 +201,7 @@ public class GameManager : MonoBehaviour
     /// </summary>
     public static void StartDemo(bool first)
     {
-        object startTime = first ? DateTime.Now : TransferData["AttractModeTime"];
+        object startTime = first ? new DateTime().AddSeconds(Time.realtimeSinceStartup) : TransferData["AttractModeTime"];
 
         // No ControllerAssignment keys are written, so every slot is played by the AI.
         ClearTransferData();

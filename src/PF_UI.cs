@@ -276,7 +276,7 @@ public class PF_UI : MonoBehaviour
             // With no humans the demo loops. It returns to the main menu once more than 60 seconds
             // have passed since "AttractModeTime". TransferData must hold a DateTime under that
             // key, or the cast throws.
-            if((DateTime.Now-(DateTime)(GameManager.TransferData["AttractModeTime"])).TotalSeconds > 60)
+            if((new DateTime().AddSeconds(Time.realtimeSinceStartup)-(DateTime)(GameManager.TransferData["AttractModeTime"])).TotalSeconds > 60)
             {
                 GameManager.LoadLevel("PF_MainMenu", false);
             }
