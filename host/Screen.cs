@@ -10,7 +10,7 @@ using UnityEngine.UI;
 /// Board letters: R G B Y P red green blue yellow purple, K black (skull), X gimmick, W wild,
 /// . empty, # barrier, &gt; &lt; a wave and its way; a lower-case letter is a block marked by a swap
 /// cursor (the block picked for a swap, or a tutorial highlight); [ ] marks the left player's
-/// cursor, ( ) the right's; | is the dividing line.
+/// cursor, ( ) the right's, { } a tag team's member that is not in; | is the dividing line.
 /// </summary>
 public static class GameScreen
 {
@@ -79,7 +79,7 @@ public static class GameScreen
                 if (marked.Contains(cell))
                     c = char.ToLowerInvariant(c);
                 int side = CursorSide(cell);
-                sb.Append(side == 0 ? '[' : side == 1 ? '(' : ' ').Append(c).Append(side == 0 ? ']' : side == 1 ? ')' : ' ');
+                sb.Append(side == 0 ? '[' : side == 1 ? '(' : side == 2 ? '{' : ' ').Append(c).Append(side == 0 ? ']' : side == 1 ? ')' : side == 2 ? '}' : ' ');
             }
             sb.Append('\n');
         }
@@ -102,15 +102,19 @@ public static class GameScreen
         return "RGBYPKXW."[(int)b.blockColor];
     }
 
-    /// <summary>0 when the left team's active player stands on the cell, 1 for the right's, else -1.</summary>
+    /// <summary>0 when the left team's active player stands on the cell, 1 for the right's, 2 for a
+    /// member that is not in, else -1.</summary>
     static int CursorSide(PF_Cell cell)
     {
+        int side = -1;
         foreach (PF_Character c in PF_GameplayManager.Players)
         {
             if (c != null && c.IsActivePlayer() && c.CurCell == cell && c.Team != null)
                 return c.Team.TeamSlot;
+            if (c != null && c.CurCell == cell && c.Team != null)
+                side = 2;
         }
-        return -1;
+        return side;
     }
 
     static int Hits(int team)
