@@ -216,7 +216,7 @@ public static partial class Prefabs
             case PF_Environment.EnvironmentType.FOOD_FEST:
                 go.AddComponent<AudioSource>();
                 PF_EnvironmentFoodFest fest = go.AddComponent<PF_EnvironmentFoodFest>();
-                fest.secondaryMusic = Clip("Food Fest Theme B", 120);
+                fest.secondaryMusic = Clip("FoodFest Theme B", 120);
                 env = fest;
                 break;
             default:

@@ -1,12 +1,14 @@
 using System.Collections.Generic;
+using System.Reflection;
 using System.Text;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// What `screen` prints: the scene, every active label in hierarchy order as `path: text`, the
-/// music playing and, in gameplay, the board.
+/// What `screen` prints: the scene, every active label in hierarchy order as `path: text` (an image
+/// part-filled as `[fill 0.28]`, or showing a palette as `[its material]`), the music playing (and
+/// the stage's own track), and in gameplay the board and its waves' way and speed (with its change since fired).
 /// Board letters: R G B Y P red green blue yellow purple, K black (skull), X gimmick, W wild,
 /// . empty, # barrier, &gt; &lt; a wave and its way; a lower-case letter is a block marked by a swap
 /// cursor (the block picked for a swap, or a tutorial highlight); [ ] marks the left player's
@@ -33,6 +35,9 @@ public static class GameScreen
         TMPro.TextMeshProUGUI tmp = t.GetComponent<TMPro.TextMeshProUGUI>();
         Text text = t.GetComponent<Text>();
         string s = tmp != null && tmp.enabled ? tmp.text : text != null && text.enabled ? text.text : null;
+        Image image = t.GetComponent<Image>();
+        if (s == null && image != null && image.enabled && (image.fillAmount < 1 || image.material.name.Contains(" Palette ")))
+            s = image.fillAmount < 1 ? "[fill " + image.fillAmount.ToString("0.00") + "]" : "[" + image.material.name + "]";
         if (s != null)
         {
             s = Regex.Replace(Regex.Replace(s, "<[^>]*>", ""), @"\s*\n\s*", " / ").Trim();
@@ -53,6 +58,9 @@ public static class GameScreen
             sb.Append("music: ").Append(music.clip.name).Append(" (volume ").Append(music.volume.ToString("0.00")).Append(AudioListener.pause ? ", paused" : "").Append(")\n");
         else
             sb.Append("music: none\n");
+        AudioSource stage = PF_EnvironmentManager.instance != null && PF_EnvironmentManager.instance.CurrentEnvironment != null ? PF_EnvironmentManager.instance.CurrentEnvironment.GetComponent<AudioSource>() : null;
+        if (stage != null && stage.isPlaying && stage.clip != null)
+            sb.Append("stage audio: ").Append(stage.clip.name).Append(" (volume ").Append(stage.volume.ToString("0.00")).Append(")\n");
     }
 
     static void Board(PF_Playfield field, StringBuilder sb)
@@ -83,6 +91,18 @@ public static class GameScreen
             }
             sb.Append('\n');
         }
+        string waves = "";
+        foreach (PF_Wave w in PF_GameplayManager.WaveList)
+        {
+            if (w != null && w.gameObject.activeSelf)
+            {
+                float set = (float)typeof(PF_Wave).GetField("setMovementSpeed", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(w);
+                waves += " " + (w.GetDirection == PF_Wave.Direction.LEFT ? '<' : '>') + w.curMovementSpeed.ToString("0.0")
+                    + (Mathf.Abs(w.curMovementSpeed - set) > 0.01f ? " (x" + (w.curMovementSpeed / set).ToString("0.00") + ")" : "") + (w is PF_AnimalWave ? " animal" : "");
+            }
+        }
+        if (waves.Length > 0)
+            sb.Append("waves:").Append(waves).Append('\n');
     }
 
     static char Letter(PF_Cell cell, int x, int y)

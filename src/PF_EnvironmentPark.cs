@@ -192,6 +192,7 @@ public class PF_EnvironmentPark : PF_Environment
 
         // FireWave reads b.cell, so the block is destroyed only after the wave is fired. The
         // default speed is 5 × GetSpeedMultiplier().
+        go.GetComponent<PF_Wave>().SetCell(b.cell);
         go.GetComponent<PF_Wave>().FireWave(c, b.cell, gimmickWaveSpeed * PF_GameplayManager.Mode.GetSpeedMultiplier(), 0);
         c.AttackQ = false;
         b.DestroyBlock();      
