@@ -230,6 +230,7 @@ public class PF_GameModeTargets : PF_GameMode
     public override void WrapupGame()
     {
         //Report Game Stats
+        PF_StatsManager.LogStatAdditive(PF_StatsManager.StatKey.GAME_DURATION, statTimer, -1);
         PF_StatsManager.LogStatAdditive(PF_StatsManager.StatKey.TIME_IN_DANGERZONE, PF_GameplayManager.Teams[0].DangerTime, 0);
         // Score is logged once here, already multiplied, since AddPoints only keeps the running
         // total.
