@@ -10,7 +10,7 @@ using UnityEngine.UI;
 /// Board letters: R G B Y P red green blue yellow purple, K black (skull), X gimmick, W wild,
 /// . empty, # barrier, &gt; &lt; a wave and its way; a lower-case letter is a block marked by a swap
 /// cursor (the block picked for a swap, or a tutorial highlight); [ ] marks the left player's
-/// cursor, ( ) the right's; | is the dividing line.
+/// cursor, ( ) the right's; | is the dividing line. Above the rows, a line per active fighter.
 /// </summary>
 public static class GameScreen
 {
@@ -35,6 +35,8 @@ public static class GameScreen
         string s = tmp != null && tmp.enabled ? tmp.text : text != null && text.enabled ? text.text : null;
         if (s != null)
         {
+            // An inline sprite shows as its name (the cost's "greenblock" icon).
+            s = Regex.Replace(s, "<sprite[^>]*name=\"([^\"]*)\"[^>]*>", "$1");
             s = Regex.Replace(Regex.Replace(s, "<[^>]*>", ""), @"\s*\n\s*", " / ").Trim();
             if (s.Length > 0)
                 sb.Append(path).Append(": ").Append(s).Append('\n');
@@ -60,6 +62,18 @@ public static class GameScreen
         int left = Hits(0), right = Hits(1);
         sb.Append("board: line ").Append(field.LinePosition).Append(" of ").Append(field.Width)
           .Append(", hits left ").Append(left).Append(" right ").Append(right).Append('\n');
+        foreach (PF_Character c in PF_GameplayManager.Players)
+        {
+            if (c == null || !c.IsActivePlayer())
+                continue;
+            sb.Append(c.MySide == PF_Character.Side.LEFT ? "left " : "right ").Append(c.GetDisplayName()).Append(": ")
+              .Append(c.CurState.ToString().ToLowerInvariant()).Append(", meter ").Append(c.SuperMeter.ToString("0.00"));
+            if (c.Stunned)
+                sb.Append(", stunned");
+            if (c.IsHype)
+                sb.Append(", hype");
+            sb.Append('\n');
+        }
         HashSet<PF_Cell> marked = new HashSet<PF_Cell>();
         foreach (PF_SwapCursor s in Object.FindObjectsOfType<PF_SwapCursor>())
         {

@@ -1146,6 +1146,8 @@ public abstract class PF_Character : MonoBehaviour
     {
         PF_Special special = curSpecial != null ? curSpecial : (specials.Length > 0 ? specials[0] : null);
         curSpecial = null;
+        // Overrides of Attack that spend the group themselves end the wind-up here.
+        inWindup = false;
         if (special != null)
         {
             special.Fire(this);

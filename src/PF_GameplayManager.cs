@@ -459,7 +459,7 @@ public class PF_GameplayManager : Photon.PunBehaviour
         if (c.GetNeighbor(2) != null && c.GetNeighbor(2).block != null)
         {
             Vector3 pos = c.GetNeighbor(2).block.transform.localPosition;
-            pos.y += 1;
+            pos.z += 1;
             b.transform.localPosition = pos;
         }
 

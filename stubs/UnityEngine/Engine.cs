@@ -341,7 +341,8 @@ namespace UnityEngine
             foreach (Component c in components)
             {
                 var col = c as Collider;
-                if (col == null || col.destroyed || !col.enabled || !col.go.activeInHierarchy) continue;
+                // Unity's physics step comes before the next Update, so what is destroyed this frame never touches.
+                if (col == null || col.destroyed || col.go.pendingDestroy || !col.enabled || !col.go.activeInHierarchy) continue;
                 cols.Add(col);
                 if (Msg.Receives(col.go, "OnTriggerEnter") || Msg.Receives(col.go, "OnCollisionEnter")) receivers.Add(col);
             }

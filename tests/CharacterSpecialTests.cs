@@ -1,0 +1,197 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Xunit;
+using Type = PF_Character.CharacterType;
+
+/// <summary>
+/// Issue 22: each fighter's special in a versus match against an idle second player. The fighter
+/// is picked by typed presses, a group of the special's colour and cost is coloured in under the
+/// cursor through the board's own blocks, and a typed attack fires it.
+/// </summary>
+[Collection("InProcess")]
+public class CharacterSpecialTests
+{
+    PF_Character me, foe;
+
+    static string Do(params string[] commands)
+    {
+        return string.Concat(commands.Select(GameHost.Execute));
+    }
+
+    static PF_Block Block(int x, int y)
+    {
+        return PF_Playfield.instance.GetCell(x, y).block;
+    }
+
+    List<PF_Wave> Waves()
+    {
+        return PF_GameplayManager.WaveList.Where(w => w != null && w.gameObject.activeSelf && w.Owner == me).ToList();
+    }
+
+    /// <summary>Picks the fighter on the select grid (six a row, side characters left out) and plays until the countdown ends.</summary>
+    void Play(Type type)
+    {
+        GameHost.Start(HostRun.NewDataFolder());
+        int i = Enum.GetValues<Type>().Where(t => t != Type.ENVIRONMENT && t != Type.TEST).ToList().IndexOf(type);
+        Do("connect joy", "press kb Return", "wait 0.5", "press kb Return", "wait 0.5");
+        for (int k = 0; k < i % 6; k++)
+            Do("press kb RightArrow", "wait 0.2");
+        for (int k = 0; k < i / 6; k++)
+            Do("press kb DownArrow", "wait 0.2");
+        Do("press kb Return", "wait 0.5", "press joy1 A", "wait 0.5", "press joy1 A", "wait 0.5", "press kb Return", "wait 1", "press kb Return");
+        while (PF_GameplayManager.State != PF_GameplayManager.GameState.PLAYING)
+            Do("wait 0.5");
+        me = PF_GameplayManager.Players[0];
+        foe = PF_GameplayManager.Players[1];
+        Assert.Equal(type, me.GetCharacterType());
+    }
+
+    /// <summary>Colours the special's cost in blocks, up the cursor's column from row 0 (then the next column), and attacks.</summary>
+    string Special(float wait = 0.4f, PF_Block.BlockColor? color = null, int? count = null)
+    {
+        PF_Special s = me.Specials[0];
+        for (int n = 0; n < (count ?? s.cost); n++)
+            Block(me.PosX + n / 5, n % 5).SetColor(color ?? s.color);
+        return Do("wait 0.1", "press kb Z", "wait " + wait, "screen");
+    }
+
+    [Theory]
+    [InlineData(Type.MASCOT)]
+    [InlineData(Type.POSSESSED)]
+    [InlineData(Type.PSYCHIC)]
+    [InlineData(Type.SCIENTIST)]
+    [InlineData(Type.SENSEI)]
+    [InlineData(Type.SLIME)]
+    public void SpecialFiresItsWaveColumnAtTheCursor(Type type)
+    {
+        Play(type);
+        Assert.Contains("Special Attack", Special());
+        Assert.Equal(new[] { 0, 1, 2 }, Waves().Select(w => w.yCoord).OrderBy(y => y));
+    }
+
+    [Fact]
+    public void ChameleonPaintsTheSwappedBlockInTheSpecialsColour()
+    {
+        Play(Type.CHAMELEON);
+        Block(2, 1).SetColor(PF_Block.BlockColor.GREEN);
+        Assert.Contains("left CHAMELEON: special_attack, meter 1.00", Special());
+        Do("wait 0.5", "press kb RightArrow", "wait 0.3", "press kb X", "wait 0.1");
+        Assert.Equal(PF_Block.BlockColor.RED, Block(2, 1).blockColor);
+    }
+
+    [Fact]
+    public void GangsterFiresTwoSpecials()
+    {
+        Play(Type.GANGSTER);
+        Special();
+        Assert.Equal(6, Waves().Count);
+    }
+
+    [Fact]
+    public void GhostTeleportsAtTheEdgeAndBurnsItsPath()
+    {
+        Play(Type.GHOST);
+        Do("press kb UpArrow", "wait 0.3", "press kb UpArrow", "wait 0.3");
+        Assert.Equal(3, me.PosY);
+        Special(0.5f);
+        // One wave on each cell walked in the last seconds, not the special's column around the cursor.
+        Assert.Equal(new[] { 2, 3 }, Waves().Select(w => w.yCoord).OrderBy(y => y));
+        Do("wait 0.5", "press kb LeftArrow", "wait 0.1", "press kb LeftArrow", "wait 0.6");
+        Assert.Equal(PF_Playfield.instance.LinePosition - 1, me.PosX);
+    }
+
+    [Fact]
+    public void GunslingerFiresItsSpecialOnTheSeventhAttack()
+    {
+        Play(Type.GUNSLINGER);
+        for (int attack = 1; attack <= 7; attack++)
+        {
+            // A red row of four between blue rows: a regular attack's waves stay in row 1.
+            for (int x = 0; x < 5; x++)
+            {
+                Block(x, 0).SetColor(PF_Block.BlockColor.BLUE);
+                Block(x, 1).SetColor(x < 4 ? PF_Block.BlockColor.RED : PF_Block.BlockColor.GREEN);
+                Block(x, 2).SetColor(PF_Block.BlockColor.BLUE);
+            }
+            Do("wait 0.1", "press kb Z", "wait 0.4");
+            Assert.Equal(attack == 7, Waves().Any(w => w.yCoord != 1));
+            Do("wait 0.3");
+        }
+    }
+
+    [Fact]
+    public void LuchadorNextToTheLineSendsTheSpecialIntoTheOtherSide()
+    {
+        Play(Type.LUCHADOR);
+        Do("press kb UpArrow", "wait 0.2");
+        for (int k = 0; k < 4; k++)
+            Do("press kb RightArrow", "wait 0.2");
+        Assert.Contains("left HAWK JUSTICE: special_attack", Special());
+        Assert.Equal(3, Waves().Count);
+        Assert.All(Waves(), w => Assert.Equal(PF_Playfield.instance.LinePosition, w.xCoord));
+        // On the bottom row the special's wave below the board is dropped; it must not parry the others.
+        Do("wait 0.5", "press kb DownArrow", "wait 0.2", "press kb DownArrow", "wait 0.2");
+        Assert.DoesNotContain("Parry", Special());
+    }
+
+    [Fact]
+    public void MamasShockwaveStunsTheOpponent()
+    {
+        Play(Type.MAMA);
+        Assert.Contains("right CHAMELEON: standing, meter 0.00, stunned", Special());
+        int x = foe.PosX;
+        Do("press joy1 DPadLeft", "wait 0.5");
+        Assert.Equal(x, foe.PosX);
+        Do("wait 5", "press joy1 DPadLeft", "wait 0.5");
+        Assert.Equal(x - 1, foe.PosX);
+    }
+
+    [Fact]
+    public void MonkLevelsUpWithEachSpecial()
+    {
+        Play(Type.MONK);
+        Assert.Contains("levelLabel: Level 1", Special());
+        Do("wait 0.5");
+        Assert.Contains("levelLabel: Level 2", Special());
+        Assert.Equal(1.2f, me.SpeedMod, 3);
+    }
+
+    [Fact]
+    public void RobotsShieldAbsorbsTheNextHit()
+    {
+        Play(Type.ROBOT);
+        // The shield lasts 15 s and a second more for each block past the cost, of at most 30 s.
+        Special();
+        Assert.True(me.SuperMeter >= 0.5f);
+        // The opponent attacks along row 4, where the robot stands.
+        Do("wait 0.3", "press kb UpArrow", "wait 0.2", "press kb UpArrow", "wait 0.2", "press kb UpArrow", "wait 0.2");
+        for (int x = 8; x < 11; x++)
+            Block(x, 4).SetColor(PF_Block.BlockColor.BLUE);
+        string screen = Do("wait 0.1", "press joy1 A", "wait 1.5", "screen");
+        Assert.Contains("board: line 6 of 12, hits left 0 right 0", screen);
+        Assert.Contains("left ROBOT: standing, meter 0.00", screen);
+    }
+
+    [Fact]
+    public void SchoolgirlFiresFourWavesOnDifferentRows()
+    {
+        Play(Type.SCHOOLGIRL);
+        // Her blocks fall slowly while she stands still.
+        for (int t = 0; t < 30 && Enumerable.Range(0, 5).Any(y => Block(1, y) == null || Block(1, y).CurrentlyFalling()); t++)
+            Do("wait 1");
+        Special(0.85f);
+        Assert.Equal(4, Waves().Select(w => w.yCoord).Distinct().Count());
+    }
+
+    [Fact]
+    public void VillainHarvestsEveryBlackBlockOnTheOtherSide()
+    {
+        Play(Type.VILLAIN);
+        Block(8, 2).SetColor(PF_Block.BlockColor.BLACK);
+        Block(9, 5).SetColor(PF_Block.BlockColor.BLACK);
+        Special(0.5f);
+        Assert.DoesNotContain(PF_Playfield.GetCellsForSide(PF_Character.Side.RIGHT), c => c.IsBlockValid() && c.block.blockColor == PF_Block.BlockColor.BLACK);
+        Assert.Contains(Waves(), w => w.yCoord == 5);
+    }
+}
