@@ -15,7 +15,7 @@ using UnityEngine.UI;
 /// cursor (the block picked for a swap, or a tutorial highlight) or outlined (a group that pays
 /// for a special, or a tutorial highlight); [ ] marks the left player's cursor, ( ) the right's,
 /// { } a tag team's member that is not in; | is the dividing line. With a handicap, the header
-/// counts each side's unbroken shields.
+/// counts each side's unbroken shields. Above the rows, a line per active fighter.
 /// </summary>
 public static class GameScreen
 {
@@ -49,6 +49,8 @@ public static class GameScreen
             s = image.fillAmount < 1 ? "[fill " + image.fillAmount.ToString("0.00") + "]" : "[" + image.material.name + "]";
         if (s != null)
         {
+            // An inline sprite shows as its name (the cost's "greenblock" icon).
+            s = Regex.Replace(s, "<sprite[^>]*name=\"([^\"]*)\"[^>]*>", "$1");
             s = Regex.Replace(Regex.Replace(s, "<[^>]*>", ""), @"\s*\n\s*", " / ").Trim();
             if (s.Length > 0)
                 sb.Append(path).Append(": ").Append(s).Append('\n');
@@ -81,6 +83,18 @@ public static class GameScreen
         if (shields != null && (shields[0, 0] != null || shields[1, 0] != null))
             sb.Append(", shields left ").Append(Shields(shields, 0)).Append(" right ").Append(Shields(shields, 1));
         sb.Append('\n');
+        foreach (PF_Character c in PF_GameplayManager.Players)
+        {
+            if (c == null || !c.IsActivePlayer())
+                continue;
+            sb.Append(c.MySide == PF_Character.Side.LEFT ? "left " : "right ").Append(c.GetDisplayName()).Append(": ")
+              .Append(c.CurState.ToString().ToLowerInvariant()).Append(", meter ").Append(c.SuperMeter.ToString("0.00"));
+            if (c.Stunned)
+                sb.Append(", stunned");
+            if (c.IsHype)
+                sb.Append(", hype");
+            sb.Append('\n');
+        }
         HashSet<PF_Cell> marked = new HashSet<PF_Cell>();
         foreach (PF_SwapCursor s in Object.FindObjectsOfType<PF_SwapCursor>())
         {

@@ -35,7 +35,7 @@ public class StageGimmickTests
 
     static string[] Board(string screen)
     {
-        return screen.Split('\n').SkipWhile(l => !l.StartsWith("board:")).Skip(1).TakeWhile(l => l.StartsWith(" ") || l.StartsWith("[") || l.StartsWith("(")).ToArray();
+        return screen.Split('\n').SkipWhile(l => !l.StartsWith("board:")).Skip(1).SkipWhile(l => l.StartsWith("left ") || l.StartsWith("right ")).TakeWhile(l => l.StartsWith(" ") || l.StartsWith("[") || l.StartsWith("(")).ToArray();
     }
 
     static int Hits(string screen)
