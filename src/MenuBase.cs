@@ -124,21 +124,11 @@ public abstract class MenuBase : MonoBehaviour
     }
 
     /// <summary>
-    /// Target of a UI button's click: a click on one of optionObjects selects and confirms that
-    /// option; anything else confirms the current one.
+    /// Target of a UI button's click; the menus that take it confirm the current option.
     /// </summary>
     public virtual void OptionSelected(MonoBehaviour comp)
     {
-        int index = System.Array.IndexOf(optionObjects, comp.gameObject);
-        if (index >= 0)
-        {
-            ChangeSelected(index);
-            OptionSelected(index);
-        }
-        else
-        {
-            OptionSelected(curSelection);
-        }
+        OptionSelected(curSelection);
     }
 
     public abstract void OptionSelected(int option);

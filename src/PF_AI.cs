@@ -736,10 +736,6 @@ public class PF_AI : MonoBehaviour {
     /// is a (negative) score per step, while the attack score subtracts its distance weight.
     /// </summary>
     private void ApplySettings() {
-        if(Settings == null || Settings.Length == 0) {
-            return;
-        }
-
         minDelay = Settings[0].minDelay;
         maxDelay = Settings[0].maxDelay;
         chanceForInstant = 1f - Settings[0].waitChance;

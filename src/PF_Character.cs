@@ -447,7 +447,6 @@ public abstract class PF_Character : MonoBehaviour
             case CharacterType.LUCHADOR: return "Ring Edge";
             case CharacterType.MAMA: return "Wind Up";
             case CharacterType.MASCOT: return "Crowd Pleaser";
-            case CharacterType.PSYCHIC: return "Tall Order";
             case CharacterType.ROBOT: return "Shield Core";
             case CharacterType.SCHOOLGIRL: return "Quick Steps";
             case CharacterType.SENSEI: return "Stone Wall";
@@ -464,7 +463,6 @@ public abstract class PF_Character : MonoBehaviour
             case CharacterType.LUCHADOR: return "Attacks from next to the line are faster and start one column closer.";
             case CharacterType.MAMA: return "Hold attack to charge a stronger wave.";
             case CharacterType.MASCOT: return "Fills the hype meter a quarter faster.";
-            case CharacterType.PSYCHIC: return "Reads the board well enough to send tall waves.";
             case CharacterType.ROBOT: return "No hype; a shield absorbs one hit instead.";
             case CharacterType.SENSEI: return "Barriers start 2 high and grow to 4.";
             case CharacterType.VILLAIN: return "Big attacks turn an opposing block black.";
@@ -515,34 +513,10 @@ public abstract class PF_Character : MonoBehaviour
     }
 
     /// <summary>
-    /// What the winner says at the end of a match; a mirror match gets its own line.
+    /// What the winner says at the end of a match. No quotes are known, so every winner says the same plain line.
     /// </summary>
     public string GetWinQuote(CharacterType opponent)
     {
-        if (opponent == GetCharacterType())
-        {
-            return "There's only room for one of us, and it's me.";
-        }
-
-        switch (GetCharacterType())
-        {
-            case CharacterType.CHAMELEON: return "You never saw which colour I was.";
-            case CharacterType.GANGSTER: return "Nothing personal. Just business.";
-            case CharacterType.GHOST: return "I was already behind you.";
-            case CharacterType.GUNSLINGER: return "Seven shots. I only needed one.";
-            case CharacterType.LUCHADOR: return "The crowd goes wild!";
-            case CharacterType.MAMA: return "Now go wash your hands for dinner.";
-            case CharacterType.MASCOT: return "Give me a W! Give me an I! Give me an N!";
-            case CharacterType.MONK: return "Patience was the stronger wave.";
-            case CharacterType.POSSESSED: return "Every hit you landed only made me stronger.";
-            case CharacterType.PSYCHIC: return "I saw this ending before we started.";
-            case CharacterType.ROBOT: return "Shield holding. Opponent not.";
-            case CharacterType.SCHOOLGIRL: return "Too slow! Class is dismissed.";
-            case CharacterType.SCIENTIST: return "Hypothesis confirmed.";
-            case CharacterType.SENSEI: return "A wall is also a lesson.";
-            case CharacterType.SLIME: return "Sorry about the mess.";
-            case CharacterType.VILLAIN: return "Darkness always wins in the end.";
-        }
         return "Good match.";
     }
 
