@@ -13,9 +13,13 @@ public static class Program
         Console.Write(GameHost.Start(dataFolder, startScene));
 
         string line;
+        int shown = 0;
         while (!GameHost.Finished && (line = Console.ReadLine()) != null)
         {
             Console.Write(GameHost.Execute(line));
+            // What the game threw (Unity logs it and goes on) goes to the error output.
+            for (; shown < UnityEngine.Engine.Exceptions.Count; shown++)
+                Console.Error.WriteLine(UnityEngine.Engine.Exceptions[shown]);
         }
         return 0;
     }

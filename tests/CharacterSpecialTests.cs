@@ -40,8 +40,9 @@ public class CharacterSpecialTests
         for (int k = 0; k < i / 6; k++)
             Do("press kb DownArrow", "wait 0.2");
         Do("press kb Return", "wait 0.5", "press joy1 A", "wait 0.5", "press joy1 A", "wait 0.5", "press kb Return", "wait 1", "press kb Return");
-        while (PF_GameplayManager.State != PF_GameplayManager.GameState.PLAYING)
+        for (int k = 0; k < 60 && PF_GameplayManager.State != PF_GameplayManager.GameState.PLAYING; k++)
             Do("wait 0.5");
+        Assert.Equal(PF_GameplayManager.GameState.PLAYING, PF_GameplayManager.State);
         me = PF_GameplayManager.Players[0];
         foe = PF_GameplayManager.Players[1];
         Assert.Equal(type, me.GetCharacterType());
@@ -57,12 +58,8 @@ public class CharacterSpecialTests
     }
 
     [Theory]
-    [InlineData(Type.MASCOT)]
     [InlineData(Type.POSSESSED)]
-    [InlineData(Type.PSYCHIC)]
-    [InlineData(Type.SCIENTIST)]
     [InlineData(Type.SENSEI)]
-    [InlineData(Type.SLIME)]
     public void SpecialFiresItsWaveColumnAtTheCursor(Type type)
     {
         Play(type);

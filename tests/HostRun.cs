@@ -28,10 +28,12 @@ public static class HostRun
         {
             RedirectStandardInput = true,
             RedirectStandardOutput = true,
+            RedirectStandardError = true,
             UseShellExecute = false,
         };
         using var process = Process.Start(info);
         var output = process.StandardOutput.ReadToEndAsync();
+        var errors = process.StandardError.ReadToEndAsync();
         foreach (string command in commands)
             process.StandardInput.WriteLine(command);
         process.StandardInput.Close();
@@ -40,6 +42,9 @@ public static class HostRun
             process.Kill();
             throw new TimeoutException("the host did not finish");
         }
+        // A game exception is a fault even where the run goes on, as it does in Unity.
+        if (errors.Result.Length > 0)
+            throw new Exception("the game threw:\n" + errors.Result);
         return output.Result;
     }
 

@@ -19,7 +19,8 @@ public class SurvivalTests
         Assert.Contains("ATTACK: REMATCH / CANCEL SWAP: QUIT", screens[0]);
         int first = Label(screens[0], "GameStat3/value"), second = Label(screens[1], "GameStat3/value");
         Assert.True(first > 0);
-        // As it stands the rematch scores less, which must not replace the best.
-        Assert.Equal(System.Math.Max(first, second), Label(next[0], "Canvas/GameSetup/HighScore/highScoreLabel"));
+        // The rematch scores less, which must not replace the best.
+        Assert.True(second < first);
+        Assert.Equal(first, Label(next[0], "Canvas/GameSetup/HighScore/highScoreLabel"));
     }
 }

@@ -6,10 +6,9 @@ using System.Text;
 
 namespace I2.Loc
 {
-    /// <summary>One term and its translations (only English here).</summary>
+    /// <summary>One term's translations (only English here).</summary>
     public class TermData
     {
-        public string Term;
         public string[] Languages;
     }
 
@@ -55,7 +54,7 @@ namespace I2.Loc
                     row.Add(cell.ToString().TrimEnd('\r'));
                     cell.Clear();
                     if (!header && row.Count > 1 && row[0].Length > 0)
-                        result[row[0]] = new TermData { Term = row[0], Languages = new[] { row[1] } };
+                        result[row[0]] = new TermData { Languages = new[] { row[1] } };
                     header = false;
                     row.Clear();
                 }

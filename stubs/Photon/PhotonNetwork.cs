@@ -34,11 +34,11 @@ public static class PhotonNetwork
 {
     const int MAX_VIEW_IDS = 1000;
 
-    class Room { public string name; public byte maxPlayers; public List<int> actors = new List<int>(); public int master; }
+    class Room { public byte maxPlayers; public List<int> actors = new List<int>(); public int master; }
 
     static bool offline, online;
     static Room room;
-    static int lastViewSubId, lastActor, roomCount;
+    static int lastViewSubId, lastActor;
     static readonly List<Room> serverRooms = new List<Room>();
     static List<Action> pending = new List<Action>();
 
@@ -52,7 +52,7 @@ public static class PhotonNetwork
         {
             offline = online = false;
             room = null;
-            lastViewSubId = lastActor = roomCount = 0;
+            lastViewSubId = lastActor = 0;
             serverRooms.Clear();
             pending.Clear();
             player.ID = -1;
@@ -69,9 +69,6 @@ public static class PhotonNetwork
             offline = value;
         }
     }
-
-    /// <summary>True when connected to the server, and always in offline mode.</summary>
-    public static bool connected => offline || online;
 
     /// <summary>True offline, and online when the local player is the room's master client.</summary>
     public static bool isMasterClient => offline || (room != null && room.master == player.ID);
@@ -106,28 +103,26 @@ public static class PhotonNetwork
         return true;
     }
 
-    /// <summary>Creates a room (Room1, Room2 ... when roomName is null) and joins it as master.</summary>
+    /// <summary>Creates a room and joins it as master; then calls OnJoinedRoom.</summary>
     public static bool CreateRoom(string roomName, RoomOptions roomOptions, TypedLobby typedLobby)
     {
         if (!online || room != null) { return false; }
         Later(() =>
         {
-            Room r = new Room { name = roomName ?? "Room" + ++roomCount, maxPlayers = roomOptions == null ? (byte)0 : roomOptions.MaxPlayers };
+            Room r = new Room { maxPlayers = roomOptions == null ? (byte)0 : roomOptions.MaxPlayers };
             serverRooms.Add(r);
             Enter(r);
-            Callback("OnCreatedRoom");
             Callback("OnJoinedRoom");
         });
         return true;
     }
 
-    /// <summary>Leaves any room and the server at once; OnLeftRoom and OnDisconnectedFromPhoton follow.</summary>
+    /// <summary>Leaves any room and the server at once.</summary>
     public static void Disconnect()
     {
         if (!online) { return; }
         pending.Clear();
-        bool wasInRoom = room != null;
-        if (wasInRoom)
+        if (room != null)
         {
             room.actors.Remove(player.ID);
             if (room.actors.Count == 0) { serverRooms.Remove(room); }
@@ -135,7 +130,6 @@ public static class PhotonNetwork
             player.ID = -1;
         }
         online = false;
-        Later(() => { if (wasInRoom) { Callback("OnLeftRoom"); } Callback("OnDisconnectedFromPhoton"); });
     }
 
     static void Enter(Room r)

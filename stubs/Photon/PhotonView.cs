@@ -42,7 +42,6 @@ public class PhotonView : MonoBehaviour
 /// </summary>
 public class PhotonStream
 {
-    public PhotonStream(bool write) { isWriting = write; }
     public bool isWriting { get; }
 }
 

@@ -17,7 +17,6 @@ namespace Rewired
         public string categoryName { get; }
         public string layoutName { get; }
         public bool enabled { get; set; }
-        public IEnumerable<ActionElementMap> AllMaps => elements.ToList();
 
         internal ControllerMap(ControllerType controllerType, int controllerId, MapData data)
         {
@@ -99,7 +98,5 @@ namespace Rewired
     [Serializable]
     public sealed class InputAction
     {
-        public int id { get; set; }
-        public string name { get; set; }
     }
 }

@@ -16,8 +16,9 @@
 // Timing: every change made between two frames is seen from the start of the next frame
 // (Engine.BeforeFrame). Press makes a button down for exactly that one frame; Hold keeps it down
 // (and is seen for at least one frame) until Release; SetAxis keeps the value until set again.
-// A keyboard key pressed or held here is also a Unity key press (Engine.PressKey), and a joystick
-// button A, B, X, Y, LB, RB, Back, Start is JoystickButton0-7, as on real hardware.
+// A keyboard key pressed or held here is also a Unity key press (Engine.PressKey), held for Unity
+// (Input.anyKey) until Release when held; a joystick button A, B, X, Y, LB, RB, Back, Start is
+// JoystickButton0-7, as on real hardware.
 using System;
 using System.Linq;
 
@@ -61,14 +62,14 @@ namespace Rewired
             Controller c = Find(controller);
             string e = Button(c, element);
             c.pressed.Add(e);
-            PressUnityKey(c, e);
+            if (UnityKey(c, e, out UnityEngine.KeyCode k)) UnityEngine.Engine.PressKey(k);
         }
 
         public static void Hold(string controller, string element)
         {
             Controller c = Find(controller);
             string e = Button(c, element);
-            if (!c.held.ContainsKey(e)) PressUnityKey(c, e);
+            if (!c.held.ContainsKey(e) && UnityKey(c, e, out UnityEngine.KeyCode k)) { UnityEngine.Engine.PressKey(k); UnityEngine.Input.holding.Add(k); }
             c.held[e] = 1f;
             c.pressed.Add(e);
         }
@@ -76,7 +77,8 @@ namespace Rewired
         public static void Release(string controller, string element)
         {
             Controller c = Find(controller);
-            c.held.Remove(Button(c, element));
+            string e = Button(c, element);
+            if (c.held.Remove(e) && UnityKey(c, e, out UnityEngine.KeyCode k)) UnityEngine.Input.holding.Remove(k);
         }
 
         /// <summary>Sets an axis (clamped to -1..1) until it is set again.</summary>
@@ -104,16 +106,13 @@ namespace Rewired
             return e;
         }
 
-        static void PressUnityKey(Controller c, string element)
+        /// <summary>The Unity key of a keyboard key or joystick button, if it has one.</summary>
+        static bool UnityKey(Controller c, string element, out UnityEngine.KeyCode code)
         {
-            string key = element;
-            if (c.type == ControllerType.Joystick)
-            {
-                int i = Array.IndexOf(UnityJoystickButtons, element);
-                if (i < 0) return;
-                key = "JoystickButton" + i;
-            }
-            if (Enum.TryParse(key, out UnityEngine.KeyCode code)) UnityEngine.Engine.PressKey(code);
+            code = UnityEngine.KeyCode.None;
+            int i = Array.IndexOf(UnityJoystickButtons, element);
+            if (c.type == ControllerType.Joystick && i < 0) return false;
+            return Enum.TryParse(c.type == ControllerType.Joystick ? "JoystickButton" + i : element, out code);
         }
     }
 }

@@ -7,8 +7,6 @@ using System.Linq;
 using System.Text.Json;
 using System.Text.Json.Serialization;
 
-namespace Rewired.Utils { internal static class NamespaceMarker { } }
-
 namespace Rewired
 {
     /// <summary>
@@ -57,9 +55,9 @@ namespace Rewired
             keyboard = new Keyboard();
             mouse = new Mouse();
             controllers = new List<Controller> { keyboard, mouse };
-            system = new Player(Player.SystemId, "System");
+            system = new Player(Player.SystemId);
             List<Player> list = new List<Player>();
-            for (int i = 0; i < PlayerCount; i++) list.Add(new Player(i, "Player" + i));
+            for (int i = 0; i < PlayerCount; i++) list.Add(new Player(i));
             list[0].controllers.AddController(keyboard, false);
             list[0].controllers.AddController(mouse, false);
             players = list;

@@ -35,7 +35,7 @@ namespace Rewired
         Context context;
         float startTime;
 
-        public Options options { get; set; } = new Options();
+        public Options options { get; } = new Options();
 
         public event Action<InputMappedEventData> InputMappedEvent;
         public event Action<TimedOutEventData> TimedOutEvent;

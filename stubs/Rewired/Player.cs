@@ -15,13 +15,11 @@ namespace Rewired
         public const int SystemId = 9999999;
 
         public int id { get; }
-        public string name { get; }
         public ControllerHelper controllers { get; }
 
-        internal Player(int id, string name)
+        internal Player(int id)
         {
             this.id = id;
-            this.name = name;
             controllers = new ControllerHelper(this);
             if (id != SystemId) controllers.maps.AddDefaults(ControllerType.Keyboard, 0);
         }
@@ -29,8 +27,6 @@ namespace Rewired
         public bool GetButton(string actionName) => Button(actionName, true);
 
         public bool GetButtonDown(string actionName) => Button(actionName, true) && !Button(actionName, false);
-
-        public bool GetButtonUp(string actionName) => !Button(actionName, true) && Button(actionName, false);
 
         /// <summary>The binding with the largest magnitude: an axis as it stands, a key or button as -1 or +1 by its pole.</summary>
         public float GetAxis(string actionName)
@@ -149,8 +145,6 @@ namespace Rewired
             {
                 return list.Any(c => c.type == controllerType && c.id == controllerId);
             }
-
-            public bool ContainsController(Controller controller) => list.Contains(controller);
 
             /// <summary>The assigned controller used most recently, or the first assigned one if none was used.</summary>
             public Controller GetLastActiveController()

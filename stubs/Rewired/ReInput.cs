@@ -41,8 +41,6 @@ namespace Rewired
         {
             internal PlayerHelper() { }
 
-            public int playerCount => InputCore.PlayerCount;
-
             /// <summary>Players 0-3, or the system player by its id; null for any other id.</summary>
             public Player GetPlayer(int playerId)
             {
@@ -60,8 +58,6 @@ namespace Rewired
             /// <summary>Players 0-3, without the system player.</summary>
             public IList<Player> Players => GetPlayers(false);
 
-            public IList<Player> AllPlayers => GetPlayers(true);
-
             public Player SystemPlayer => GetPlayer(Player.SystemId);
         }
 
@@ -74,18 +70,6 @@ namespace Rewired
             {
                 get { InputCore.Ensure(); return InputCore.controllers.ToList(); }
             }
-
-            public Keyboard Keyboard
-            {
-                get { InputCore.Ensure(); return (Keyboard)InputCore.keyboard; }
-            }
-
-            public Mouse Mouse
-            {
-                get { InputCore.Ensure(); return (Mouse)InputCore.mouse; }
-            }
-
-            public int joystickCount => Controllers.Count(c => c.type == ControllerType.Joystick);
 
             /// <summary>Whether any player, the system player included, has the controller.</summary>
             public bool IsControllerAssigned(ControllerType controllerType, int controllerId)
@@ -100,12 +84,6 @@ namespace Rewired
                 {
                     if (c is Joystick j && !IsControllerAssigned(j.type, j.id) && !InputCore.AutoAssign(j)) return;
                 }
-            }
-
-            /// <summary>The controller used most recently; the keyboard if none was used yet.</summary>
-            public Controller GetLastActiveController()
-            {
-                return Controllers.OrderByDescending(c => c.lastActive).First();
             }
         }
 

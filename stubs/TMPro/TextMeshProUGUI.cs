@@ -3,13 +3,8 @@ using UnityEngine;
 
 namespace TMPro
 {
-    /// <summary>Horizontal and vertical placement of a label's text (values as TMP numbers them).</summary>
-    public enum TextAlignmentOptions
-    {
-        TopLeft = 257, Top = 258, TopRight = 260,
-        Left = 513, Center = 514, Right = 516,
-        BottomLeft = 1025, Bottom = 1026, BottomRight = 1028
-    }
+    /// <summary>Horizontal and vertical placement of a label's text (the value as TMP numbers it).</summary>
+    public enum TextAlignmentOptions { TopLeft = 257 }
 
     /// <summary>A UI label. Colour, rectTransform and enabled come from Graphic; the text is kept as
     /// assigned, rich-text tags included.</summary>

@@ -4,16 +4,11 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    /// <summary>A clip: a length, looping or not, and events fired as its time passes them.</summary>
+    /// <summary>A clip: a length and events fired as its time passes them; it plays once.</summary>
     public class AnimationClip : Object
     {
         public float length;
-        public bool loop;
         public List<AnimationEvent> events = new List<AnimationEvent>();
-        public float frameRate = 60f;
-        public bool isLooping { get { return loop; } }
-        public bool legacy { get; set; }
-        public void AddEvent(AnimationEvent e) { events.Add(e); }
     }
 
     /// <summary>A method called by name on the animated GameObject when the clip reaches time.</summary>
@@ -22,16 +17,12 @@ namespace UnityEngine
         public float time;
         public string functionName;
         public int intParameter;
-        public float floatParameter;
-        public string stringParameter;
-        public Object objectReferenceParameter;
     }
 
     /// <summary>The clips an Animator plays, keyed by the trigger or bool parameter that starts each.</summary>
     public class RuntimeAnimatorController : Object
     {
         public Dictionary<string, AnimationClip> clips = new Dictionary<string, AnimationClip>();
-        public AnimationClip[] animationClips { get { return clips.Values.ToArray(); } }
     }
 
     /// <summary>Plays one clip at a time, advancing it and firing its events (shared by Animator and Animation).</summary>
@@ -39,33 +30,25 @@ namespace UnityEngine
     internal sealed class ClipPlayer
     {
         public AnimationClip clip;
-        public string key;
         public float time;
 
-        public void Start(AnimationClip c, string k, GameObject g)
+        public void Start(AnimationClip c, GameObject g)
         {
-            clip = c; key = k; time = 0f;
+            clip = c; time = 0f;
             Fire(g, float.NegativeInfinity, 0f);
         }
 
-        public void Stop() { clip = null; key = null; time = 0f; }
+        public void Stop() { clip = null; time = 0f; }
 
-        /// <summary>Advances by dt, firing the events passed; a clip that doesn't loop ends and leaves the player idle.</summary>
-        public void Advance(float dt, GameObject g, System.Func<bool> loops)
+        /// <summary>Advances by dt, firing the events passed; at its end the clip leaves the player idle.</summary>
+        public void Advance(float dt, GameObject g)
         {
             var c = clip;
             if (c == null || dt <= 0f) return;
-            float len = c.length, t0 = time, t1 = time + dt;
-            for (int guard = 0; guard < 1000; guard++)
-            {
-                if (t1 < len) { Fire(g, t0, t1); if (clip == c) time = t1; return; }
-                Fire(g, t0, float.PositiveInfinity);
-                if (clip != c) return;
-                if (len <= 0f || !loops()) { Stop(); return; }
-                t1 -= len; t0 = 0f; time = 0f;
-                Fire(g, float.NegativeInfinity, 0f);
-                if (clip != c) return;
-            }
+            float t1 = time + dt;
+            if (t1 < c.length) { Fire(g, time, t1); if (clip == c) time = t1; return; }
+            Fire(g, time, float.PositiveInfinity);
+            if (clip == c) Stop();
         }
 
         void Fire(GameObject g, float lo, float hi)
@@ -76,30 +59,17 @@ namespace UnityEngine
         }
     }
 
-    public struct AnimatorStateInfo
-    {
-        internal string key;
-        public float normalizedTime, length;
-        public bool loop;
-        public bool IsName(string name) { return key == name; }
-    }
-
     /// <summary>
     /// SetTrigger(name) or SetBool(name, true) starts the controller's clip under that name (a trigger is consumed by it).
-    /// Time advances with scaled deltaTime times speed between Update and LateUpdate; a bool's looping clip repeats
-    /// while the bool stays true; a finished clip leaves the animator idle.
+    /// Time advances with scaled deltaTime between Update and LateUpdate; a finished clip leaves the animator idle.
     /// </summary>
     public class Animator : Behaviour
     {
         RuntimeAnimatorController controller;
         readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
-        readonly Dictionary<string, float> floats = new Dictionary<string, float>();
-        readonly Dictionary<string, int> ints = new Dictionary<string, int>();
         readonly HashSet<string> triggers = new HashSet<string>();
         readonly List<string> risen = new List<string>();
         readonly ClipPlayer player = new ClipPlayer();
-        public float speed = 1f;
-        public bool applyRootMotion, keepAnimatorControllerStateOnDisable;
 
         public RuntimeAnimatorController runtimeAnimatorController
         {
@@ -123,24 +93,6 @@ namespace UnityEngine
             if (value && !old) risen.Add(name);
         }
         public bool GetBool(string name) { bool v; return bools.TryGetValue(name, out v) && v; }
-        public void SetFloat(string name, float value) { floats[name] = value; }
-        public float GetFloat(string name) { float v; return floats.TryGetValue(name, out v) ? v : 0f; }
-        public void SetInteger(string name, int value) { ints[name] = value; }
-        public int GetInteger(string name) { int v; return ints.TryGetValue(name, out v) ? v : 0; }
-        public void Play(string stateName) { Play(stateName, -1, 0f); }
-        public void Play(string stateName, int layer) { Play(stateName, layer, 0f); }
-        public void Play(string stateName, int layer, float normalizedTime)
-        {
-            AnimationClip c = ClipFor(stateName) ?? controller?.clips.Values.FirstOrDefault(x => x.name == stateName);
-            if (c != null) player.Start(c, stateName, gameObject);
-        }
-        public void Rebind() { player.Stop(); triggers.Clear(); }
-        public bool isPlaying { get { return player.clip != null; } }
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer)
-        {
-            var c = player.clip;
-            return new AnimatorStateInfo { key = player.key, length = c == null ? 0 : c.length, loop = c != null && c.loop, normalizedTime = c == null || c.length <= 0 ? 0 : player.time / c.length };
-        }
 
         internal override void EngineAnimate()
         {
@@ -150,74 +102,54 @@ namespace UnityEngine
                 if (c == null) continue;
                 triggers.Remove(t);
                 risen.Clear();
-                player.Start(c, t, gameObject);
+                player.Start(c, gameObject);
                 break;
             }
             foreach (string b in risen.ToArray())
             {
                 AnimationClip c = ClipFor(b);
-                if (c != null && GetBool(b)) { player.Start(c, b, gameObject); break; }
+                if (c != null && GetBool(b)) { player.Start(c, gameObject); break; }
             }
             risen.Clear();
-            if (player.clip != null && player.key != null && bools.ContainsKey(player.key) && !GetBool(player.key) && player.clip.loop) player.Stop();
-            player.Advance(Time.deltaTime * speed, gameObject, () => player.clip.loop && (player.key == null || !bools.ContainsKey(player.key) || GetBool(player.key)));
+            player.Advance(Time.deltaTime, gameObject);
         }
 
-        internal override void EngineDisable() { if (!keepAnimatorControllerStateOnDisable) { player.Stop(); triggers.Clear(); } }
+        internal override void EngineDisable() { player.Stop(); triggers.Clear(); }
         internal override void EngineCloned() { player.Stop(); }
     }
 
-    public enum WrapMode { Once = 1, Loop = 2, PingPong = 4, Default = 0, ClampForever = 8 }
-
     /// <summary>
-    /// Legacy animation: named clips (AddClip) played by Play(name), or the default clip by Play(). With
-    /// playAutomatically the default clip plays whenever the component is enabled. A clip loops if clip.loop or wrapMode Loop.
+    /// Legacy animation: named clips (AddClip) played by Play(name), or the default clip by Play(). The default
+    /// clip plays whenever the component is enabled (playAutomatically).
     /// </summary>
     public class Animation : Behaviour, System.Collections.IEnumerable
     {
         readonly Dictionary<string, AnimationClip> named = new Dictionary<string, AnimationClip>();
         readonly ClipPlayer player = new ClipPlayer();
         public AnimationClip clip;
-        public bool playAutomatically = true;
-        public WrapMode wrapMode;
 
         public void AddClip(AnimationClip clip, string newName) { named[newName] = clip; }
-        public void RemoveClip(string clipName) { named.Remove(clipName); }
         public AnimationClip GetClip(string name) { AnimationClip c; return named.TryGetValue(name, out c) ? c : null; }
-        public int GetClipCount() { return named.Count; }
         public System.Collections.IEnumerator GetEnumerator() { return named.Values.ToList().GetEnumerator(); }
 
         public bool Play()
         {
             if (clip == null) return false;
-            string key = named.FirstOrDefault(kv => kv.Value == clip).Key ?? clip.name;
-            player.Start(clip, key, gameObject);
+            player.Start(clip, gameObject);
             return true;
         }
         public bool Play(string animation)
         {
             AnimationClip c = GetClip(animation);
             if (c == null) { Debug.Log("The animation state " + animation + " could not be played because it couldn't be found!"); return false; }
-            player.Start(c, animation, gameObject);
+            player.Start(c, gameObject);
             return true;
         }
-        public bool Play(PlayMode mode) { return Play(); }
-        public bool Play(string animation, PlayMode mode) { return Play(animation); }
         public void Stop() { player.Stop(); }
-        public void Stop(string name) { if (player.key == name) player.Stop(); }
-        public bool isPlaying { get { return player.clip != null; } }
-        public bool IsPlaying(string name) { return player.clip != null && player.key == name; }
-        public void Rewind() { player.time = 0f; }
-        public void Sample() { }
 
-        internal override void EngineEnable() { if (playAutomatically && clip != null) Play(); }
+        internal override void EngineEnable() { if (clip != null) Play(); }
         internal override void EngineDisable() { player.Stop(); }
         internal override void EngineCloned() { player.Stop(); }
-        internal override void EngineAnimate()
-        {
-            player.Advance(Time.deltaTime, gameObject, () => player.clip.loop || wrapMode == WrapMode.Loop);
-        }
+        internal override void EngineAnimate() { player.Advance(Time.deltaTime, gameObject); }
     }
-
-    public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
 }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine (not Unity): Application, Screen, Resolution, Display, PlayerPrefs, Resources, Debug, Gizmos.
+// Stand-in for Unity's UnityEngine (not Unity): Application, Screen, Resolution, PlayerPrefs, Resources, Debug, Gizmos.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -7,8 +7,6 @@ using System.Text;
 
 namespace UnityEngine
 {
-    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, LinuxPlayer = 13, LinuxEditor = 16 }
-
     public static class Application
     {
         internal static string persistentDataPathValue;
@@ -22,29 +20,16 @@ namespace UnityEngine
                 return persistentDataPathValue;
             }
         }
-        public static string dataPath { get { return AppContext.BaseDirectory; } }
-        public static string streamingAssetsPath { get { return Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); } }
-        public static bool isPlaying { get { return true; } }
-        public static bool isEditor { get { return false; } }
-        public static bool isFocused { get { return true; } }
-        public static RuntimePlatform platform { get { return RuntimePlatform.WindowsPlayer; } }
-        public static string version { get { return "1.0"; } }
-        public static int targetFrameRate { get; set; } = -1;
-        public static bool runInBackground { get; set; }
         /// <summary>Records the request in Engine.QuitRequested.</summary>
         public static void Quit() { Engine.QuitRequested = true; }
-        public static void Quit(int exitCode) { Quit(); }
         /// <summary>Records the URL in Engine.OpenedURLs.</summary>
         public static void OpenURL(string url) { Engine.OpenedURLs.Add(url); }
     }
 
     public struct Resolution
     {
-        public int width, height, refreshRate;
-        public override string ToString() { return width + " x " + height + " @ " + refreshRate + "Hz"; }
+        public int width, height;
     }
-
-    public enum FullScreenMode { ExclusiveFullScreen = 0, FullScreenWindow = 1, MaximizedWindow = 2, Windowed = 3 }
 
     /// <summary>A 1920x1080 display with a fixed list of common resolutions; SetResolution and fullScreen are remembered.</summary>
     public static class Screen
@@ -54,37 +39,18 @@ namespace UnityEngine
         public static int width { get; private set; }
         public static int height { get; private set; }
         public static bool fullScreen { get; set; }
-        public static FullScreenMode fullScreenMode { get { return fullScreen ? FullScreenMode.FullScreenWindow : FullScreenMode.Windowed; } set { fullScreen = value != FullScreenMode.Windowed; } }
-        public static float dpi { get { return 96f; } }
-        public static int sleepTimeout { get; set; }
-        public static Resolution currentResolution { get { return new Resolution { width = 1920, height = 1080, refreshRate = 60 }; } }
         public static Resolution[] resolutions
         {
             get
             {
                 var r = new Resolution[sizes.GetLength(0)];
-                for (int i = 0; i < r.Length; i++) r[i] = new Resolution { width = sizes[i, 0], height = sizes[i, 1], refreshRate = 60 };
+                for (int i = 0; i < r.Length; i++) r[i] = new Resolution { width = sizes[i, 0], height = sizes[i, 1] };
                 return r;
             }
         }
         static Screen() { ResetAll(); }
         internal static void ResetAll() { width = 1920; height = 1080; fullScreen = true; }
         public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
-        public static void SetResolution(int w, int h, bool full, int preferredRefreshRate) { SetResolution(w, h, full); }
-        public static void SetResolution(int w, int h, FullScreenMode mode) { SetResolution(w, h, mode != FullScreenMode.Windowed); }
-    }
-
-    /// <summary>One display, the main one.</summary>
-    public class Display
-    {
-        public static Display[] displays = { new Display() };
-        public static Display main { get { return displays[0]; } }
-        public bool active { get; private set; } = true;
-        public int systemWidth { get { return Screen.currentResolution.width; } }
-        public int systemHeight { get { return Screen.currentResolution.height; } }
-        public int renderingWidth { get { return Screen.width; } }
-        public int renderingHeight { get { return Screen.height; } }
-        public void Activate() { active = true; }
     }
 
     /// <summary>Key/value preferences kept in a file in persistentDataPath, written on every change.</summary>
@@ -142,50 +108,23 @@ namespace UnityEngine
         static void Set(string key, object v) { Values[key] = v; Save(); }
         public static void SetInt(string key, int value) { Set(key, value); }
         public static void SetFloat(string key, float value) { Set(key, value); }
-        public static void SetString(string key, string value) { Set(key, value ?? ""); }
-        public static int GetInt(string key) { return GetInt(key, 0); }
         public static int GetInt(string key, int defaultValue) { object v; return Values.TryGetValue(key, out v) && v is int i ? i : defaultValue; }
-        public static float GetFloat(string key) { return GetFloat(key, 0f); }
         public static float GetFloat(string key, float defaultValue) { object v; return Values.TryGetValue(key, out v) && v is float f ? f : defaultValue; }
-        public static string GetString(string key) { return GetString(key, ""); }
-        public static string GetString(string key, string defaultValue) { object v; return Values.TryGetValue(key, out v) && v is string s ? s : defaultValue; }
-        public static bool HasKey(string key) { return Values.ContainsKey(key); }
-        public static void DeleteKey(string key) { if (Values.Remove(key)) Save(); }
-        public static void DeleteAll() { Values.Clear(); Save(); }
     }
 
     /// <summary>Assets by path, as registered with Engine.RegisterResource.</summary>
     public static class Resources
     {
         public static Object Load(string path) { return Engine.Resource(path); }
-        public static Object Load(string path, Type type) { var o = Engine.Resource(path); return o != null && type.IsInstanceOfType(o) ? o : null; }
-        public static T Load<T>(string path) where T : Object { return Engine.Resource(path) as T; }
-        public static AsyncOperation UnloadUnusedAssets() { var op = new AsyncOperation(); op.Complete(); return op; }
     }
 
     /// <summary>Writes to Engine.Log.</summary>
     public static class Debug
     {
-        public static bool isDebugBuild { get { return true; } }
         static void Write(string prefix, object message) { Engine.Log.WriteLine(prefix + (message == null ? "Null" : message.ToString())); }
         public static void Log(object message) { Write("", message); }
-        public static void Log(object message, Object context) { Write("", message); }
         public static void LogWarning(object message) { Write("Warning: ", message); }
-        public static void LogWarning(object message, Object context) { Write("Warning: ", message); }
         public static void LogError(object message) { Write("Error: ", message); }
-        public static void LogError(object message, Object context) { Write("Error: ", message); }
-        public static void LogException(Exception e) { Write("Exception: ", e); }
-        public static void LogException(Exception e, Object context) { Write("Exception: ", e); }
-        public static void LogFormat(string format, params object[] args) { Write("", string.Format(format, args)); }
-        public static void LogWarningFormat(string format, params object[] args) { Write("Warning: ", string.Format(format, args)); }
-        public static void LogErrorFormat(string format, params object[] args) { Write("Error: ", string.Format(format, args)); }
-        public static void Assert(bool condition) { if (!condition) Write("Assertion failed", ""); }
-        public static void Assert(bool condition, object message) { if (!condition) Write("Assertion failed: ", message); }
-        public static void DrawLine(Vector3 start, Vector3 end) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0f) { }
-        public static void DrawRay(Vector3 start, Vector3 dir) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration = 0f) { }
-        public static void Break() { }
     }
 
     /// <summary>Editor drawing; nothing is drawn.</summary>
@@ -193,9 +132,5 @@ namespace UnityEngine
     {
         public static Color color { get; set; } = Color.white;
         public static void DrawWireCube(Vector3 center, Vector3 size) { }
-        public static void DrawCube(Vector3 center, Vector3 size) { }
-        public static void DrawLine(Vector3 from, Vector3 to) { }
-        public static void DrawSphere(Vector3 center, float radius) { }
-        public static void DrawWireSphere(Vector3 center, float radius) { }
     }
 }

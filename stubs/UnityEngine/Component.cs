@@ -1,7 +1,5 @@
 // Stand-in for Unity's UnityEngine (not Unity): Component, Behaviour and MonoBehaviour (lifecycle, coroutines, Invoke).
-using System;
 using System.Collections;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -15,8 +13,6 @@ namespace UnityEngine
 
         public GameObject gameObject { get { return go; } }
         public Transform transform { get { return go is null ? null : go.tr; } }
-        public string tag { get { return go.tag; } set { go.tag = value; } }
-        public bool CompareTag(string t) { return go.tag == t; }
 
         // lifecycle, driven by the engine
         internal virtual bool LifecycleEnabled { get { return true; } }
@@ -53,32 +49,11 @@ namespace UnityEngine
             EngineDisable();
         }
 
-        public Component GetComponent(Type type) { return go.GetComponent(type); }
         public T GetComponent<T>() { return go.GetComponent<T>(); }
-        public Component GetComponent(string type) { return go.GetComponent(type); }
-        public bool TryGetComponent<T>(out T component) { return go.TryGetComponent(out component); }
-        public Component[] GetComponents(Type type) { return go.GetComponents(type); }
         public T[] GetComponents<T>() { return go.GetComponents<T>(); }
-        public void GetComponents<T>(List<T> results) { go.GetComponents(results); }
-        public Component GetComponentInChildren(Type t) { return go.GetComponentInChildren(t); }
-        public Component GetComponentInChildren(Type t, bool includeInactive) { return go.GetComponentInChildren(t, includeInactive); }
         public T GetComponentInChildren<T>() { return go.GetComponentInChildren<T>(); }
-        public T GetComponentInChildren<T>(bool includeInactive) { return go.GetComponentInChildren<T>(includeInactive); }
-        public Component[] GetComponentsInChildren(Type t, bool includeInactive = false) { return go.GetComponentsInChildren(t, includeInactive); }
         public T[] GetComponentsInChildren<T>() { return go.GetComponentsInChildren<T>(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return go.GetComponentsInChildren<T>(includeInactive); }
-        public void GetComponentsInChildren<T>(List<T> results) { go.GetComponentsInChildren(results); }
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) { go.GetComponentsInChildren(includeInactive, results); }
-        public Component GetComponentInParent(Type t) { return go.GetComponentInParent(t); }
-        public T GetComponentInParent<T>() { return go.GetComponentInParent<T>(); }
-        public T GetComponentInParent<T>(bool includeInactive) { return go.GetComponentInParent<T>(includeInactive); }
-        public T[] GetComponentsInParent<T>(bool includeInactive = false) { return go.GetComponentsInParent<T>(includeInactive); }
-
-        public void SendMessage(string methodName) { go.SendMessage(methodName); }
-        public void SendMessage(string methodName, object value) { go.SendMessage(methodName, value); }
-        public void SendMessage(string methodName, SendMessageOptions options) { go.SendMessage(methodName, options); }
-        public void SendMessage(string methodName, object value, SendMessageOptions options) { go.SendMessage(methodName, value, options); }
-        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { go.BroadcastMessage(methodName, value, options); }
     }
 
     /// <summary>A component that can be enabled and disabled.</summary>
@@ -114,9 +89,6 @@ namespace UnityEngine
         internal override void EngineDestroy() { Msg.Call(this, "OnDestroy"); }
         internal override void EngineCloned() { started = false; startQueued = false; }
 
-        public bool useGUILayout { get; set; }
-        public static void print(object message) { Debug.Log(message); }
-
         // ---- coroutines ----
         public Coroutine StartCoroutine(IEnumerator routine)
         {
@@ -128,19 +100,6 @@ namespace UnityEngine
             }
             return Engine.StartCoroutine(this, routine);
         }
-        public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
-        public Coroutine StartCoroutine(string methodName, object value)
-        {
-            var m = Msg.Find(GetType(), methodName, value == null ? 0 : 1);
-            if (m == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
-            return StartCoroutine(Msg.Invoke(this, m, value == null ? null : new[] { value }) as IEnumerator);
-        }
-        public void StopCoroutine(Coroutine routine) { if (routine != null && routine.owner == this) routine.done = true; }
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (Coroutine c in Engine.coroutines) if (ReferenceEquals(c.owner, this) && c.root == routine) c.done = true;
-        }
-        public void StopAllCoroutines() { Engine.StopCoroutines(this); }
 
         // ---- Invoke ----
         public void Invoke(string methodName, float time) { InvokeRepeating(methodName, time, 0f); }
@@ -148,9 +107,5 @@ namespace UnityEngine
         {
             Engine.invokes.Add(new Engine.InvokeEntry { owner = this, method = methodName, due = Engine.timeD + time, repeat = repeatRate, minFrame = Time.frameCount + 1 });
         }
-        public void CancelInvoke() { foreach (var e in Engine.invokes) if (ReferenceEquals(e.owner, this)) e.cancelled = true; }
-        public void CancelInvoke(string methodName) { foreach (var e in Engine.invokes) if (ReferenceEquals(e.owner, this) && e.method == methodName) e.cancelled = true; }
-        public bool IsInvoking() { foreach (var e in Engine.invokes) if (ReferenceEquals(e.owner, this) && !e.cancelled) return true; return false; }
-        public bool IsInvoking(string methodName) { foreach (var e in Engine.invokes) if (ReferenceEquals(e.owner, this) && !e.cancelled && e.method == methodName) return true; return false; }
     }
 }

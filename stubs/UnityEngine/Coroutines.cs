@@ -1,5 +1,4 @@
 // Stand-in for Unity's UnityEngine (not Unity): Coroutine and the yield instructions.
-using System;
 using System.Collections;
 using System.Collections.Generic;
 
@@ -16,8 +15,6 @@ namespace UnityEngine
 
     /// <summary>Resumes at the end of the frame, after every LateUpdate.</summary>
     public sealed class WaitForEndOfFrame : YieldInstruction { }
-
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
 
     /// <summary>A yield instruction that waits while keepWaiting is true, checked once a frame.</summary>
     public abstract class CustomYieldInstruction : IEnumerator
@@ -50,42 +47,26 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour owner;
-        internal IEnumerator root;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal bool done, waitEof;
         internal int resumeFrame;
         internal double wakeTime;
         internal Coroutine waitFor;
-        internal AsyncOperation waitOp;
 
         internal void SetWait(object y)
         {
-            waitEof = false; waitFor = null; waitOp = null; wakeTime = 0;
+            waitEof = false; waitFor = null; wakeTime = 0;
             resumeFrame = Time.frameCount + 1;
             if (y is WaitForSeconds ws) wakeTime = Engine.timeD + ws.seconds;
             else if (y is WaitForEndOfFrame) { waitEof = true; if (Engine.inFrame && !Engine.eofPassed) resumeFrame = Time.frameCount; }
             else if (y is Coroutine co) waitFor = co;
-            else if (y is AsyncOperation op) waitOp = op;
         }
 
         internal bool Ready(bool endOfFrame)
         {
             if (waitEof != endOfFrame || Time.frameCount < resumeFrame) return false;
             if (waitFor != null) return waitFor.done;
-            if (waitOp != null) return waitOp.isDone;
             return Engine.timeD + 1e-9 >= wakeTime;
         }
-    }
-
-    /// <summary>An asynchronous operation (scene loads); a coroutine yielding it resumes once it is done.</summary>
-    public class AsyncOperation : YieldInstruction
-    {
-        internal bool done;
-        public bool isDone { get { return done; } }
-        public float progress { get { return done ? 1f : 0.9f; } }
-        public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
-        public event Action<AsyncOperation> completed;
-        internal void Complete() { done = true; completed?.Invoke(this); }
     }
 }

@@ -20,12 +20,11 @@ namespace UnityEngine
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
         internal static readonly List<InvokeEntry> invokes = new List<InvokeEntry>();
         internal static readonly List<Object> destroyQueue = new List<Object>();
-        internal static readonly List<KeyValuePair<Object, double>> timedDestroys = new List<KeyValuePair<Object, double>>();
         static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
         static readonly Dictionary<string, Object> resources = new Dictionary<string, Object>();
         static HashSet<long> overlaps = new HashSet<long>();
-        internal static SceneManagement.PendingLoad pendingLoad;
-        internal static double timeD, unscaledTimeD, levelTimeD;
+        internal static string pendingLoad;
+        internal static double timeD, unscaledTimeD;
         internal static bool inFrame, eofPassed;
 
         internal sealed class InvokeEntry
@@ -64,20 +63,18 @@ namespace UnityEngine
             foreach (GameObject g in gameObjects) g.destroyed = true;
             foreach (Component c in components) c.destroyed = true;
             gameObjects.Clear(); components.Clear(); pendingStarts.Clear(); coroutines.Clear(); invokes.Clear();
-            destroyQueue.Clear(); timedDestroys.Clear(); overlaps.Clear(); pendingLoad = null;
-            timeD = unscaledTimeD = levelTimeD = 0; inFrame = false;
+            destroyQueue.Clear(); overlaps.Clear(); pendingLoad = null;
+            timeD = unscaledTimeD = 0; inFrame = false;
             Time.ResetAll();
-            AudioListener.pause = false; AudioListener.volume = 1f;
+            AudioListener.pause = false;
             Input.Clear();
             Application.persistentDataPathValue = dataFolder;
             Directory.CreateDirectory(dataFolder);
-            Application.targetFrameRate = -1;
             QuitRequested = false; OpenedURLs.Clear(); Exceptions.Clear();
             ActiveScene = "";
             PlayerPrefs.ResetCache();
             Random.InitState(12345);
             Screen.ResetAll();
-            EventSystems.EventSystem.current = null;
             Reset?.Invoke();
         }
 
@@ -96,9 +93,8 @@ namespace UnityEngine
             root.isAsset = true;
             if (was) Propagate(root, false);
         }
-        public static bool IsPrefab(GameObject go) { return go != null && go.tr.root.gameObject.isAsset; }
 
-        /// <summary>Input.GetKeyDown(key), GetKey(key), anyKeyDown and anyKey are true during the next frame (GetKeyUp the frame after).</summary>
+        /// <summary>Input.GetKeyDown(key), anyKeyDown and anyKey are true during the next frame.</summary>
         public static void PressKey(KeyCode key) { Input.pending.Add(key); }
 
         public static void RunFrames(int n) { for (int i = 0; i < n; i++) Frame(); }
@@ -106,7 +102,7 @@ namespace UnityEngine
 
         /// <summary>
         /// One frame of 1/60 s: BeforeFrame; time advances; pending Starts; Update; Invokes; coroutines; Animator and
-        /// Animation; LateUpdate; audio, video and particles; WaitForEndOfFrame coroutines; collider overlaps;
+        /// Animation; LateUpdate; audio and video; WaitForEndOfFrame coroutines; collider overlaps;
         /// deferred Destroys; a pending scene load; AfterFrame (a Destroy or LoadScene there waits for the next frame's end).
         /// </summary>
         public static void Frame()
@@ -148,8 +144,6 @@ namespace UnityEngine
                 RunCoroutines(true);
                 eofPassed = true;
                 Physics();
-                for (int i = timedDestroys.Count - 1; i >= 0; i--)
-                    if (timeD + 1e-9 >= timedDestroys[i].Value) { Object.Destroy(timedDestroys[i].Key); timedDestroys.RemoveAt(i); }
                 ProcessDestroys();
                 if (pendingLoad != null) { var p = pendingLoad; pendingLoad = null; SceneManagement.SceneManager.DoLoad(p); }
                 Compact();
@@ -270,7 +264,7 @@ namespace UnityEngine
         // ---- coroutines ----
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
-            var c = new Coroutine { owner = owner, root = routine };
+            var c = new Coroutine { owner = owner };
             c.stack.Push(routine);
             coroutines.Add(c);
             Step(c);

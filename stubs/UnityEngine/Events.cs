@@ -6,8 +6,6 @@ namespace UnityEngine.Events
 {
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
-    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
-    public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
 
     /// <summary>Listeners added at run time (not copied by Instantiate, as in Unity).</summary>
     [Serializable]
@@ -16,15 +14,12 @@ namespace UnityEngine.Events
         [NonSerialized] internal List<Delegate> listeners;
         internal List<Delegate> L { get { return listeners ?? (listeners = new List<Delegate>()); } }
         internal Delegate[] Snapshot() { return L.ToArray(); }
-        public void RemoveAllListeners() { L.Clear(); }
-        public int GetPersistentEventCount() { return 0; }
     }
 
     [Serializable]
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) { L.Add(call); }
-        public void RemoveListener(UnityAction call) { L.Remove(call); }
         public void Invoke() { foreach (Delegate d in Snapshot()) ((UnityAction)d)(); }
     }
 
@@ -32,15 +27,6 @@ namespace UnityEngine.Events
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) { L.Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { L.Remove(call); }
         public void Invoke(T0 arg0) { foreach (Delegate d in Snapshot()) ((UnityAction<T0>)d)(arg0); }
-    }
-
-    [Serializable]
-    public class UnityEvent<T0, T1> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0, T1> call) { L.Add(call); }
-        public void RemoveListener(UnityAction<T0, T1> call) { L.Remove(call); }
-        public void Invoke(T0 arg0, T1 arg1) { foreach (Delegate d in Snapshot()) ((UnityAction<T0, T1>)d)(arg0, arg1); }
     }
 }

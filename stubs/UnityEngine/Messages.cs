@@ -89,7 +89,7 @@ namespace UnityEngine
                 Debug.LogError("SendMessage " + name + " has no receiver!");
         }
 
-        /// <summary>An animation event: the named method on the animated GameObject, with the event's int, float, string or itself if it takes one.</summary>
+        /// <summary>An animation event: the named method on the animated GameObject, with the event's int if it takes one.</summary>
         internal static void SendEvent(GameObject g, AnimationEvent e, string clip)
         {
             bool any = false;
@@ -101,17 +101,8 @@ namespace UnityEngine
                     var ps = m.GetParameters();
                     object[] args;
                     if (ps.Length == 0) args = null;
-                    else if (ps.Length != 1) continue;
-                    else
-                    {
-                        Type p = ps[0].ParameterType;
-                        if (p == typeof(int)) args = new object[] { e.intParameter };
-                        else if (p == typeof(float)) args = new object[] { e.floatParameter };
-                        else if (p == typeof(string)) args = new object[] { e.stringParameter };
-                        else if (p == typeof(AnimationEvent)) args = new object[] { e };
-                        else if (typeof(Object).IsAssignableFrom(p)) args = new object[] { e.objectReferenceParameter };
-                        else continue;
-                    }
+                    else if (ps.Length == 1 && ps[0].ParameterType == typeof(int)) args = new object[] { e.intParameter };
+                    else continue;
                     any = true;
                     Invoke(c, m, args);
                     break;

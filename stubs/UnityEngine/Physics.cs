@@ -35,6 +35,5 @@ namespace UnityEngine
         public Collision(Collider other) { collider = other; }
         public Collider collider { get; }
         public GameObject gameObject { get { return collider.gameObject; } }
-        public Transform transform { get { return collider.transform; } }
     }
 }

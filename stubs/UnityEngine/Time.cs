@@ -1,5 +1,4 @@
 // Stand-in for Unity's UnityEngine (not Unity): Time (virtual 1/60 s frames), Input (keys pressed through Engine.PressKey) and KeyCode.
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -10,15 +9,9 @@ namespace UnityEngine
         static float scale = 1f;
         public static float deltaTime { get; private set; } = Engine.FrameTime;
         public static float unscaledDeltaTime { get; private set; } = Engine.FrameTime;
-        public static float smoothDeltaTime { get { return deltaTime; } }
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float fixedUnscaledDeltaTime { get { return fixedDeltaTime; } }
-        public static float maximumDeltaTime { get; set; } = 0.3333333f;
         public static float time { get { return (float)Engine.timeD; } }
-        public static float fixedTime { get { return (float)Engine.timeD; } }
-        public static float unscaledTime { get { return (float)Engine.unscaledTimeD; } }
         public static float realtimeSinceStartup { get { return (float)Engine.unscaledTimeD; } }
-        public static float timeSinceLevelLoad { get { return (float)Engine.levelTimeD; } }
         public static int frameCount { get; private set; }
         public static float timeScale { get { return scale; } set { scale = value < 0 ? 0 : value; } }
 
@@ -28,7 +21,6 @@ namespace UnityEngine
             unscaledDeltaTime = Engine.FrameTime;
             deltaTime = Engine.FrameTime * scale;
             Engine.timeD += (double)Engine.FrameTime * scale;
-            Engine.levelTimeD += (double)Engine.FrameTime * scale;
             Engine.unscaledTimeD += Engine.FrameTime;
         }
 
@@ -39,39 +31,27 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Legacy input: keys pressed with Engine.PressKey are down (and held) for exactly the next frame.</summary>
+    /// <summary>Legacy input: keys pressed with Engine.PressKey are down (and held) for exactly the next frame;
+    /// keys in holding (Rewired.HostInput.Hold until Release) are held every frame.</summary>
     public static class Input
     {
         internal static HashSet<KeyCode> pending = new HashSet<KeyCode>();
-        static HashSet<KeyCode> down = new HashSet<KeyCode>(), held = new HashSet<KeyCode>(), up = new HashSet<KeyCode>(), lastHeld = new HashSet<KeyCode>();
+        internal static readonly HashSet<KeyCode> holding = new HashSet<KeyCode>();
+        static HashSet<KeyCode> down = new HashSet<KeyCode>(), held = new HashSet<KeyCode>();
 
         internal static void BeginFrame()
         {
-            down = pending; held = new HashSet<KeyCode>(pending); pending = new HashSet<KeyCode>();
-            up = new HashSet<KeyCode>(lastHeld); up.ExceptWith(held);
+            down = pending; held = new HashSet<KeyCode>(pending); held.UnionWith(holding); pending = new HashSet<KeyCode>();
         }
-        internal static void EndFrame() { lastHeld = held; down = new HashSet<KeyCode>(); held = new HashSet<KeyCode>(); up = new HashSet<KeyCode>(); }
-        internal static void Clear() { pending.Clear(); down.Clear(); held.Clear(); up.Clear(); lastHeld.Clear(); }
+        internal static void EndFrame() { down = new HashSet<KeyCode>(); held = new HashSet<KeyCode>(); }
+        internal static void Clear() { pending.Clear(); holding.Clear(); down.Clear(); held.Clear(); }
 
         public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
-        public static bool GetKey(KeyCode key) { return held.Contains(key); }
-        public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
-        public static bool GetKeyDown(string name) { return GetKeyDown(Parse(name)); }
-        public static bool GetKey(string name) { return GetKey(Parse(name)); }
-        public static bool GetKeyUp(string name) { return GetKeyUp(Parse(name)); }
-        static KeyCode Parse(string name)
-        {
-            KeyCode k;
-            return Enum.TryParse(name.Replace(" ", ""), true, out k) ? k : KeyCode.None;
-        }
         public static bool anyKeyDown { get { return down.Count > 0; } }
         public static bool anyKey { get { return held.Count > 0; } }
         public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
-        public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
-        public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
-        public static Vector3 mousePosition { get { return Vector3.zero; } }
         /// <summary>Forgets every key for the rest of the frame.</summary>
-        public static void ResetInputAxes() { down.Clear(); held.Clear(); up.Clear(); }
+        public static void ResetInputAxes() { down.Clear(); held.Clear(); }
     }
 
     public enum KeyCode

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>Hash-configured motions on a GameObject. Keys: "time" (1 s), "delay", "easetype"
-/// (easeOutExpo), "islocal", "position", "x"/"y"/"z" or "amount", "volume", "ignoretimescale",
+/// (easeOutExpo), "islocal", "position", "x"/"y" or "amount", "volume", "ignoretimescale",
 /// "oncomplete" (a method name sent by SendMessage to "oncompletetarget", default the moved object).
 /// A motion only advances while its object is active, like a component would.</summary>
 public class iTween
@@ -55,7 +55,6 @@ public class iTween
         object v = h[key];
         if (v == null) return fallback;
         if (typeof(T) == typeof(float)) return (T)(object)Convert.ToSingle(v);
-        if (typeof(T) == typeof(EaseType) && v is string s) return (T)Enum.Parse(typeof(EaseType), s);
         return (T)v;
     }
 
@@ -95,10 +94,10 @@ public class iTween
     static Vector3 Amount(Hashtable args)
     {
         Vector3 v = Get(args, "amount", Vector3.zero);
-        return new Vector3(Get(args, "x", v.x), Get(args, "y", v.y), Get(args, "z", v.z));
+        return new Vector3(Get(args, "x", v.x), Get(args, "y", v.y), v.z);
     }
 
-    /// <summary>localScale springs out by the amount ("x"/"y"/"z") and settles back on its start scale.</summary>
+    /// <summary>localScale springs out by the amount ("x"/"y") and settles back on its start scale.</summary>
     public static void PunchScale(GameObject target, Hashtable args)
     {
         Vector3 amount = Amount(args);
@@ -131,20 +130,14 @@ public class iTween
 
     static float R() { return (float)random.NextDouble() * 2 - 1; }
 
-    /// <summary>Fades the object's AudioSource ("audiosource" if given) to "volume" (and "pitch").</summary>
+    /// <summary>Fades the object's AudioSource to "volume".</summary>
     public static void AudioTo(GameObject target, Hashtable args)
     {
-        AudioSource source = Get(args, "audiosource", target.GetComponent<AudioSource>());
+        AudioSource source = target.GetComponent<AudioSource>();
         new iTween(target, args, "audio", () =>
         {
-            float v = source.volume, pitch = source.pitch;
-            float toV = Get(args, "volume", v), toP = Get(args, "pitch", pitch);
-            return p =>
-            {
-                float e = Ease(args, p);
-                source.volume = v + (toV - v) * e;
-                source.pitch = pitch + (toP - pitch) * e;
-            };
+            float v = source.volume, toV = Get(args, "volume", v);
+            return p => source.volume = v + (toV - v) * Ease(args, p);
         });
     }
 
