@@ -10,14 +10,20 @@ using static SceneFill;
 /// </summary>
 public static class MainMenuScene
 {
-    public static void Build()
+    /// <summary>GameManager with its music AudioSource first, its VideoPlayer and the characters.</summary>
+    public static void GameManagerObject(List<GameObject> roots)
     {
-        List<GameObject> roots = new List<GameObject>();
-
         GameObject gm = Root(roots, "GameManager", false);
         gm.AddComponent<AudioSource>().loop = true;
         gm.AddComponent<UnityEngine.Video.VideoPlayer>();
         Add<GameManager>(gm).characters = Prefabs.Characters;
+    }
+
+    public static void Build()
+    {
+        List<GameObject> roots = new List<GameObject>();
+
+        GameManagerObject(roots);
 
         SoundBank(Root(roots, "SoundBank", false));
         Add<PF_InputManager>(Root(roots, "InputManager", false));

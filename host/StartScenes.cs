@@ -13,10 +13,7 @@ public static class StartScenes
     public static void Trailer()
     {
         List<GameObject> roots = new List<GameObject>();
-        GameObject gm = Root(roots, "GameManager", false);
-        gm.AddComponent<AudioSource>().loop = true;
-        gm.AddComponent<UnityEngine.Video.VideoPlayer>();
-        Add<GameManager>(gm).characters = Prefabs.Characters;
+        MainMenuScene.GameManagerObject(roots);
         GameObject camera = Root(roots, "Main Camera", false);
         camera.tag = "MainCamera";
         camera.AddComponent<Camera>();
