@@ -240,10 +240,11 @@ public class GameManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Stage gimmicks are offered in every mode but Online, where both peers would have to agree.
+    /// Stage gimmicks are offered in the local modes played by the standard rules, the only mode the
+    /// Training gimmick works with (PF_EnvironmentTraining casts the mode to PF_GameModeStandard).
     /// </summary>
     public static bool CanUseGimmick()
     {
-        return SelectedMode != "Online";
+        return CanAlterRules();
     }
 }
