@@ -59,9 +59,9 @@ public class Factory : MonoBehaviour
     }
 
     /// <summary>
-    /// Sends OnFactoryDestroy, then deactivates the object. A pooled object goes back to its pool;
-    /// one the factory did not make is destroyed for real. A second call on the same object does
-    /// nothing.
+    /// Sends OnFactoryDestroy. A pooled object is deactivated and goes back to its pool, and a
+    /// second call on it does nothing; one the factory did not make is destroyed for real, at the
+    /// end of the frame as the engine destroys it.
     /// </summary>
     public static new void Destroy(GameObject obj)
     {
@@ -71,7 +71,6 @@ public class Factory : MonoBehaviour
             return;
 
         obj.SendMessage("OnFactoryDestroy", SendMessageOptions.DontRequireReceiver);
-        obj.SetActive(false);
 
         if (!pooled)
         {
@@ -79,6 +78,7 @@ public class Factory : MonoBehaviour
             return;
         }
 
+        obj.SetActive(false);
         instance.live.Remove(obj);
         obj.transform.parent = instance.caches[prefab].transform;
         instance.pools[prefab].Push(obj);

@@ -58,9 +58,9 @@ public abstract class MenuBase : MonoBehaviour
     }
 
     /// <summary>
-    /// The first player pushing menuAxis moves the selection one option, wrapping at the ends, and
-    /// again every changeDelay while held. On a vertical axis pushing up moves back. Every player
-    /// pressing Submit confirms the current option.
+    /// The first player pushing menuAxis moves the selection to the next shown option, wrapping at
+    /// the ends, and again every changeDelay while held. On a vertical axis pushing up moves back.
+    /// Every player pressing Submit confirms the current option.
     /// </summary>
     public virtual void ReceiveInput()
     {
@@ -86,7 +86,10 @@ public abstract class MenuBase : MonoBehaviour
             {
                 changeTimer = changeDelay;
                 int count = optionObjects.Length;
-                ChangeSelected((curSelection + (f > 0 ? 1 : -1) + count) % count);
+                int s = curSelection;
+                do s = (s + (f > 0 ? 1 : -1) + count) % count;
+                while (!optionObjects[s].activeSelf && s != curSelection);
+                ChangeSelected(s);
             }
         }
         else

@@ -172,7 +172,18 @@ public abstract class PF_Character : MonoBehaviour
     protected int posY;
     protected bool attackQ;
     protected bool swapQ;
-    protected bool parryFrame;
+    private bool inParryFrame;
+    /// <summary>The parry window; each opening closes again after its step (ExitParryFrame).</summary>
+    protected bool parryFrame
+    {
+        get { return inParryFrame; }
+        set
+        {
+            inParryFrame = value;
+            if (value)
+                StartCoroutine(ExitParryFrame());
+        }
+    }
     protected float speedMod = 1f;
     protected Rewired.Player rewiredPlayer;
 
@@ -1015,7 +1026,6 @@ public abstract class PF_Character : MonoBehaviour
         attackQ = false;
         inWindup = false;
         parryFrame = true;
-        StartCoroutine(ExitParryFrame());
 
         if (!CurCell.IsBlockValid() || CurCell.block.GroupSize < minAttackSize)
         {

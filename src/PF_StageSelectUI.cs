@@ -106,6 +106,7 @@ public class PF_StageSelectUI : MenuBase {
 		// current number of human players. Update indexes these arrays for each human player, so
 		// Enter must run before the first Update.
 		selectedNode = (SquareNode)stageGraph.nodes[0];
+		curSelection = selectedNode.GetComponent<PF_MainMenuButton>().buttonValue;
 		stageSelectCursor.SelectNode(selectedNode);
 		UpdateStageInfo(selectedNode.GetComponent<PF_StageSelectButton>());
 		inputDirection = new SquareNode.Adjacency[PF_GameSetupUI.instance.numHumanPlayers];

@@ -14,9 +14,12 @@ public class CharacterSpecialTests
 {
     PF_Character me, foe;
 
+    /// <summary>Runs the commands; a game exception the engine caught fails the case, as in a host run.</summary>
     static string Do(params string[] commands)
     {
-        return string.Concat(commands.Select(GameHost.Execute));
+        string output = string.Concat(commands.Select(GameHost.Execute));
+        Assert.Empty(UnityEngine.Engine.Exceptions);
+        return output;
     }
 
     static PF_Block Block(int x, int y)
@@ -99,6 +102,19 @@ public class CharacterSpecialTests
     }
 
     [Fact]
+    public void GhostsPathOverABarrierFeedsItAndFiresTheRest()
+    {
+        Play(Type.GHOST);
+        Do("press kb UpArrow", "wait 0.3", "press kb RightArrow", "wait 0.3");
+        PF_Barrier barrier = Factory.Instantiate(Prefabs.Barrier).GetComponent<PF_Barrier>();
+        barrier.CreateBarrier(PF_Playfield.instance.GetCell(me.PosX - 1, 2), 1);
+        Special(0.5f);
+        // The path's wave on the barrier grows it; the one at the cursor fires.
+        Assert.Equal(2, barrier.Height);
+        Assert.Equal(new[] { 2 }, Waves().Select(w => w.yCoord));
+    }
+
+    [Fact]
     public void GunslingerFiresItsSpecialOnTheSeventhAttack()
     {
         Play(Type.GUNSLINGER);
@@ -115,6 +131,11 @@ public class CharacterSpecialTests
             Assert.Equal(attack == 7, Waves().Any(w => w.yCoord != 1));
             Do("wait 0.3");
         }
+        // The special's parry window closes too: the opponent's attack along row 4 hits.
+        Do("press kb UpArrow", "wait 0.2", "press kb UpArrow", "wait 0.2", "press kb UpArrow", "wait 0.2");
+        for (int x = 8; x < 11; x++)
+            Block(x, 4).SetColor(PF_Block.BlockColor.BLUE);
+        Assert.Contains("hits left 0 right 1", Do("wait 0.1", "press joy1 A", "wait 1.5", "screen"));
     }
 
     [Fact]

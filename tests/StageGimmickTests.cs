@@ -122,4 +122,19 @@ public class StageGimmickTests
         string line = screen.Split('\n').FirstOrDefault(l => (l.StartsWith("music:") || l.StartsWith("stage audio:")) && l.EndsWith("(volume 1.00)"));
         return line?.Substring(line.IndexOf(':') + 2);
     }
+
+    [Fact]
+    public void StageSelectEnteredAgainFromRandomSubmitsTraining()
+    {
+        // Both fighters random (their draws keep a random stage from being TRAINING); RANDOM
+        // highlighted, Back, and stage select again.
+        string[] pick = { "DownArrow", "DownArrow", "RightArrow", "RightArrow", "RightArrow", "RightArrow", "Return" };
+        var c = new List<string> { "press kb Return", "press kb DownArrow", "press kb DownArrow", "press kb DownArrow", "press kb Return" };
+        foreach (string key in pick.Concat(pick).Concat(new[] { "Return", "Return", "RightArrow", "RightArrow", "DownArrow", "Escape", "Return" }))
+            c.AddRange(new[] { "press kb " + key, "wait 0.3" });
+        c.AddRange(new[] { "screen", "press kb Return", "wait 4", "screen" });
+        string[] s = HostRun.Screens(HostRun.Play(HostRun.NewDataFolder(), c.ToArray()));
+        Assert.Contains("Canvas/StageSelect/levelNameLabel: Training", s[0]);
+        Assert.Contains("music: Training Theme", s[1]);
+    }
 }
