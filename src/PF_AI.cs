@@ -722,6 +722,7 @@ public class PF_AI : MonoBehaviour {
             character = GetComponent<PF_Character>();
         }
 
+        nextMoveQ = false;
         if(character != null && character.enabled) { 
             // The groups and scores are rebuilt before planning so the first move after spawning
             // uses the current board.
@@ -729,6 +730,7 @@ public class PF_AI : MonoBehaviour {
             nextMoveQ = true;
         }
         currentMove.Reset();
+        destination = null;
     }
 
     /// <summary>

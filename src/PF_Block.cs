@@ -440,6 +440,7 @@ public class PF_Block : MonoBehaviour {
 	void OnFactoryDestroy()
 	{
 		cell.ClearCell();
+		cell.UpdateIsBlockValid();
 	}
 	
 	//----------------------------------------------------------------------------------------------------------------------------
