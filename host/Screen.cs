@@ -9,7 +9,7 @@ using UnityEngine.UI;
 /// What `screen` prints: the scene, every active label (and slider value) in hierarchy order as
 /// `path: text` (an image part-filled as `[fill 0.28]`, or showing a palette as `[its material]`),
 /// the music playing (and the stage's own track), the video when one is loaded, and in gameplay the
-/// board and its waves' way and speed (with its change since fired).
+/// board and its waves' way and speed (with its change since fired) and power when not 1.
 /// Board letters: R G B Y P red green blue yellow purple, K black (skull), X gimmick, W wild,
 /// . empty, # barrier, &gt; &lt; a wave and its way; a lower-case letter is a block marked by a swap
 /// cursor (the block picked for a swap, or a tutorial highlight) or outlined (a group that pays
@@ -125,7 +125,7 @@ public static class GameScreen
             {
                 float set = (float)typeof(PF_Wave).GetField("setMovementSpeed", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(w);
                 waves += " " + (w.GetDirection == PF_Wave.Direction.LEFT ? '<' : '>') + w.curMovementSpeed.ToString("0.0")
-                    + (Mathf.Abs(w.curMovementSpeed - set) > 0.01f ? " (x" + (w.curMovementSpeed / set).ToString("0.00") + ")" : "") + (w is PF_AnimalWave ? " animal" : "");
+                    + (Mathf.Abs(w.curMovementSpeed - set) > 0.01f ? " (x" + (w.curMovementSpeed / set).ToString("0.00") + ")" : "") + (w is PF_AnimalWave ? " animal" : "") + (w.power != 1 ? " power " + w.power : "");
             }
         }
         if (waves.Length > 0)

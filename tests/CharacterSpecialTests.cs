@@ -191,4 +191,28 @@ public class CharacterSpecialTests
         Assert.DoesNotContain(PF_Playfield.GetCellsForSide(PF_Character.Side.RIGHT), c => c.IsBlockValid() && c.block.blockColor == PF_Block.BlockColor.BLACK);
         Assert.Contains(Waves(), w => w.yCoord == 5);
     }
+
+    [Fact]
+    public void MamasWaveIsWeakAfterATapAndStrongAfterALongHold()
+    {
+        Play(Type.MAMA);
+        Assert.Contains("power 0.5", Special(0.4f, PF_Block.BlockColor.BLUE, 3));
+        Do("wait 0.5");
+        for (int y = 0; y < 3; y++)
+            Block(me.PosX, y).SetColor(PF_Block.BlockColor.BLUE);
+        Assert.Contains("power 2", Do("wait 0.1", "hold kb Z", "wait 2", "release kb Z", "wait 0.4", "screen"));
+    }
+
+    [Fact]
+    public void RobotsHeldAttackPullsABlockIntoItsGroup()
+    {
+        Play(Type.ROBOT);
+        for (int y = 0; y < 3; y++)
+            Block(me.PosX, y).SetColor(PF_Block.BlockColor.BLUE);
+        int size = me.CurCell.block.GroupSize;
+        Do("wait 0.1", "hold kb Z", "wait 1.2");
+        Assert.True(me.CurCell.block.GroupSize > size);
+        Do("release kb Z", "wait 0.4");
+        Assert.False(((PF_Character_Robot)me).isCharging);
+    }
 }

@@ -1,14 +1,23 @@
 // Stand-in for Unity's UnityEngine (not Unity): AnimationClip/AnimationEvent data, Animator driven by parameters, legacy Animation.
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 
 namespace UnityEngine
 {
-    /// <summary>A clip: a length and events fired as its time passes them; it plays once.</summary>
+    /// <summary>
+    /// A clip: a length and events fired as its time passes them; it plays once. Curves set a field (a bool: value != 0)
+    /// of a component on the animated object or its parents from the clip's time. While the Animator's bool holdWhile
+    /// is on, the clip stops at holdTime and the hold clip's curves run on the time held.
+    /// </summary>
     public class AnimationClip : Object
     {
         public float length;
         public List<AnimationEvent> events = new List<AnimationEvent>();
+        public List<(System.Type component, string field, System.Func<float, float> curve)> curves = new List<(System.Type, string, System.Func<float, float>)>();
+        public string holdWhile;
+        public float holdTime;
+        public AnimationClip hold;
     }
 
     /// <summary>A method called by name on the animated GameObject when the clip reaches time.</summary>
@@ -30,25 +39,43 @@ namespace UnityEngine
     internal sealed class ClipPlayer
     {
         public AnimationClip clip;
-        public float time;
+        public float time, held;
 
         public void Start(AnimationClip c, GameObject g)
         {
-            clip = c; time = 0f;
+            if (clip != null) Write(g, clip, time);
+            clip = c; time = held = 0f;
             Fire(g, float.NegativeInfinity, 0f);
         }
 
-        public void Stop() { clip = null; time = 0f; }
+        public void Stop() { clip = null; time = held = 0f; }
 
-        /// <summary>Advances by dt, firing the events passed; at its end the clip leaves the player idle.</summary>
-        public void Advance(float dt, GameObject g)
+        /// <summary>Advances by dt, firing the events passed and writing the curves; at its end the clip leaves the player idle.</summary>
+        public void Advance(float dt, GameObject g, System.Func<string, bool> isOn = null)
         {
             var c = clip;
             if (c == null || dt <= 0f) return;
             float t1 = time + dt;
-            if (t1 < c.length) { Fire(g, time, t1); if (clip == c) time = t1; return; }
+            if (c.hold != null && time <= c.holdTime && t1 >= c.holdTime && isOn(c.holdWhile))
+            {
+                Fire(g, time, c.holdTime);
+                if (clip == c) { held += t1 - c.holdTime; time = c.holdTime; Write(g, c.hold, held); }
+                return;
+            }
+            if (t1 < c.length) { Fire(g, time, t1); if (clip == c) { time = t1; Write(g, c, t1); } return; }
             Fire(g, time, float.PositiveInfinity);
-            if (clip == c) Stop();
+            if (clip == c) { Write(g, c, c.length); Stop(); }
+        }
+
+        static void Write(GameObject g, AnimationClip c, float t)
+        {
+            foreach (var (type, field, curve) in c.curves)
+            {
+                Component target = null;
+                for (Transform p = g.transform; p != null && target == null; p = p.parent) target = p.gameObject.GetComponent(type);
+                FieldInfo f = type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                if (target != null) f.SetValue(target, f.FieldType == typeof(bool) ? (object)(curve(t) != 0f) : curve(t));
+            }
         }
 
         void Fire(GameObject g, float lo, float hi)
@@ -111,7 +138,7 @@ namespace UnityEngine
                 if (c != null && GetBool(b)) { player.Start(c, gameObject); break; }
             }
             risen.Clear();
-            player.Advance(Time.deltaTime, gameObject);
+            player.Advance(Time.deltaTime, gameObject, GetBool);
         }
 
         internal override void EngineDisable() { player.Stop(); triggers.Clear(); }
