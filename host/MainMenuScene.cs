@@ -448,7 +448,7 @@ public static class Texts
 
     public static readonly string[] ModeDescriptions =
     {
-        "Battle a friend or the computer: push the line all the way to win.",
+        "Battle a friend: push the line all the way to win.",
         "Hold out against an endless assault for as long as you can.",
         "Crash your waves into targets for points before time runs out.",
         "Practise against the computer at the level you choose.",
@@ -465,17 +465,17 @@ public static class Texts
 
     public static readonly string[][] RulePages =
     {
-        new[] { "THE LINE", "Each side owns the blocks on its side of the line. Push the line to the other player's edge to win the round." },
+        new[] { "THE LINE", "Each side owns the blocks on its side of the line. Push the line to win the round." },
         new[] { "ATTACK", "Attack a group of matching blocks to send it across the board as a wave." },
-        new[] { "SWAP", "Swap two blocks next to each other to build bigger groups." },
-        new[] { "CRASH", "Waves moving against each other crash. The bigger one gets through." },
-        new[] { "BARRIERS", "Waves that reach the far wall build barriers that lock rows." },
-        new[] { "HYPE", "Fill the hype meter to power up your attacks for a while." }
+        new[] { "SWAP", "Swap two blocks to build bigger groups." },
+        new[] { "CRASH", "Waves moving against each other crash." },
+        new[] { "BARRIERS", "Waves that reach the far wall build barriers." },
+        new[] { "HYPE", "Fill the hype meter." }
     };
 
     public static readonly string[][] WantMorePages =
     {
-        new[] { "WANT MORE?", "Follow the studio for news of the full game." }
+        new[] { "WANT MORE?", "Follow the studio." }
     };
 
     public static readonly string[] ToggleInstructions =
@@ -496,7 +496,7 @@ public static class Texts
     public static readonly string[] RuleDescriptions =
     {
         "Rounds a player must win to take the match.",
-        "Length of a round. When time runs out, the side the line leans to wins.",
+        "Length of a round.",
         "Speed level the match starts at.",
         "Highest speed level the match can reach.",
         "Shields that protect player 1's side of the line.",
