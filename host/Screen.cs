@@ -60,6 +60,10 @@ public static class GameScreen
             Transform c = t.GetChild(i);
             Walk(c, path + "/" + c.name, sb);
         }
+        // The name keyboard and the control mapper put their cursor on the selected option by position, not as its child.
+        MenuBase menu = t.parent != null ? t.parent.GetComponent<MenuBase>() : null;
+        if ((menu is PF_OnScreenKeyboard || menu is PF_ControlMappingUI) && menu.cursor.activeSelf && menu.optionObjects[menu.curSelection] == t.gameObject)
+            sb.Append(path).Append("/cursor: >\n");
     }
 
     static void Music(StringBuilder sb)

@@ -22,7 +22,9 @@ public class ControlProfileTests
         make.AddRange(Enumerable.Repeat("press kb DownArrow", 5).Append("press kb Return").Append("wait 0.5"));
         string[] made = HostRun.Screens(HostRun.Play(data, make.ToArray()));
         Assert.Contains("Keyboard/displayText: Bo\n", made[0]);
+        Assert.Contains("Keyboard/Key5/cursor: >\n", made[0]);
         Assert.Contains("ControlMapper/Attack/Button: A\n", made[1]);
+        Assert.Contains("ControlMapper/Attack/cursor: >\n", made[1]);
 
         var play = new List<string> { "press kb Return", "wait 0.5", "press kb Return", "wait 1", "press kb Return",
             "wait 0.3", "press kb Tab", "wait 0.3", "screen", "press kb DownArrow", "wait 0.3", "press kb Return",
