@@ -198,10 +198,9 @@ public class PF_ControlMappingPlayer : MonoBehaviour
         }
         else
         {
-            SetDisplayState(DisplayState.MAP_INPUT);
-            // Set after entering MAP_INPUT, so mapper.Show receives the previous profileName, not
-            // s.
+            // Set before entering MAP_INPUT, so mapper.Show loads the new profile s.
             mapper.PlayerName = profileSelecter.ConfirmedName = profileName = s;
+            SetDisplayState(DisplayState.MAP_INPUT);
             parentMenu.AddName(s);
         }
     }

@@ -159,8 +159,7 @@ public class PF_ControlMappingUI : MenuBase
         else if (option == (int)Options.CONFIRM) // Confirmed option
         {
 			SaveToProfile(playerName);
-			// Checks exitMessage but sends confirmMessage.
-			if (exitTarget != null && !string.IsNullOrEmpty(exitMessage))
+			if (exitTarget != null && !string.IsNullOrEmpty(confirmMessage))
 			{
 				exitTarget.SendMessage(confirmMessage);
 			}

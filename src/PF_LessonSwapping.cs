@@ -52,6 +52,7 @@ public class PF_LessonSwapping : PF_TutorialLesson
     {
         base.StartChallenge();
 
+        swapCount = 0;
         PF_TutorialUI.instance.ShowProgressCounter(0, numberOfSwaps);
 
         // Hooked here rather than in BeginLesson, so nothing reacts during the explanation.

@@ -68,6 +68,8 @@ public class PF_LessonWaveCrashing : PF_TutorialLesson
 
         PF_TutorialUI.instance.ShowProgressCounter(0, numberOfWaves);
 
+        waveCount = 0;
+        characterHit = true;
         waveTimer = timeBeforeFirstWave;
 
         Owner.Ui.inputDisplay.ShowInputs(true, true, false, true, true);

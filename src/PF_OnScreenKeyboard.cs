@@ -278,11 +278,15 @@ public class PF_OnScreenKeyboard : MenuBase
                 break;
 
             case OnscreenKey.KeyType.SPACE:
-                displayText.text += ' ';
-                // A space commits at once, and inputIndex steps past it.
-                inputIndex++;
+                // Like a letter, a space needs room under the limit.
+                if (displayText.text.Length < characterLimit)
+                {
+                    displayText.text += ' ';
+                    // A space commits at once, and inputIndex steps past it.
+                    inputIndex++;
 
-                UpdateCharacterLimitText();
+                    UpdateCharacterLimitText();
+                }
                 break;
 
             case OnscreenKey.KeyType.BACKSPACE:

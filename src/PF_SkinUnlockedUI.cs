@@ -36,6 +36,8 @@ public class PF_SkinUnlockedUI : MonoBehaviour {
 		sprite.sprite = palette.displaySprite;
 		sprite.SetNativeSize();
 		sprite.material = palette.material;
+		// Kills a running hide, so its completion doesn't deactivate the banner shown now.
+		maskImage.DOKill();
 		maskImage.fillAmount = 0;
 		// Reveals the banner by growing the mask from empty to full over half a second.
 		maskImage.DOFillAmount(1f, 0.5f);
@@ -43,6 +45,7 @@ public class PF_SkinUnlockedUI : MonoBehaviour {
 	}
 
 	public void Hide (){
+		maskImage.DOKill();
 		maskImage.fillAmount = 1f;
 		maskImage.fillOrigin = (int)Image.FillMethod.Vertical;
 		// The object is deactivated only after the half-second fill-out tween completes.

@@ -134,6 +134,7 @@ public class PF_UnlockManager : MonoBehaviour {
 
 	public static void DebugReset() {
         Debug.Log("Reset Unlock Manager Save");
+        instance.xp = 0;
         ES2.Delete(GameManager.GetStatsFilePath() + "?tag=" + LEVEL_KEY);
         ES2.Delete(GameManager.GetStatsFilePath() + "?tag=" + XP_KEY);
 	}

@@ -6,8 +6,9 @@ public class ControlProfileTests
 {
     /// <summary>
     /// Options / Controls: a profile "Bo" typed on the on-screen keyboard (shift for the capital),
-    /// Attack moved from Z to A and confirmed; after a restart on the same data, the profile picked
-    /// in Versus setup makes A attack in the match and Z not.
+    /// Attack moved from Z to A and confirmed; a second new profile maps from the defaults, not from
+    /// "Bo"; after a restart on the same data, the profile picked in Versus setup makes A attack in
+    /// the match and Z not.
     /// </summary>
     [Fact]
     public void ProfileMadeRemappedSavedAndLoadedInTheMatch()
@@ -20,11 +21,18 @@ public class ControlProfileTests
             make.Add(k == "." ? "screen" : "press kb " + Key(k));
         make.AddRange(new[] { "wait 0.5", "press kb Return", "wait 0.3", "press kb A", "wait 0.3", "screen" });
         make.AddRange(Enumerable.Repeat("press kb DownArrow", 5).Append("press kb Return").Append("wait 0.5"));
+        // A second new name, "g" and spaces past the limit of 12, maps from the defaults.
+        make.AddRange(new[] { "press kb Return", "wait 0.5", "press kb Return", "wait 0.5" });
+        foreach (string k in ("U U U s D D D L L" + string.Concat(Enumerable.Repeat(" s", 12)) + " . R R s").Split(' '))
+            make.Add(k == "." ? "screen" : "press kb " + Key(k));
+        make.AddRange(new[] { "wait 0.5", "screen" });
         string[] made = HostRun.Screens(HostRun.Play(data, make.ToArray()));
         Assert.Contains("Keyboard/displayText: Bo\n", made[0]);
         Assert.Contains("Keyboard/Key5/cursor: >\n", made[0]);
         Assert.Contains("ControlMapper/Attack/Button: A\n", made[1]);
         Assert.Contains("ControlMapper/Attack/cursor: >\n", made[1]);
+        Assert.Contains("Keyboard/characterLimitText: 12/12\n", made[2]);
+        Assert.Contains("ControlMapper/Attack/Button: Z\n", made[3]);
 
         var play = new List<string> { "press kb Return", "wait 0.5", "press kb Return", "wait 1", "press kb Return",
             "wait 0.3", "press kb Tab", "wait 0.3", "screen", "press kb DownArrow", "wait 0.3", "press kb Return",
