@@ -197,9 +197,13 @@ public static class MainMenuScene
         }
         roster.Add(null);
         SquareNode[,] grid = new SquareNode[6, (roster.Count + 5) / 6];
+        // The tiles are the menu's options too: a pointer click picks one for the keyboard player.
+        setup.optionObjects = new GameObject[roster.Count];
         for (int i = 0; i < roster.Count; i++)
         {
-            GameObject tile = UI(gridObject, roster[i] == null ? "Random" : Texts.Name(roster[i].GetCharacterType().ToString()));
+            GameObject tile = setup.optionObjects[i] = UI(gridObject, roster[i] == null ? "Random" : Texts.Name(roster[i].GetCharacterType().ToString()));
+            int option = i;
+            tile.AddComponent<Button>().onClick.AddListener(() => setup.OptionSelected(option));
             PF_CharacterSelectButton button = Add<PF_CharacterSelectButton>(tile);
             button.character = roster[i];
             SquareNode node = Add<SquareNode>(tile);

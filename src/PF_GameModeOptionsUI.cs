@@ -361,11 +361,11 @@ public class PF_GameModeOptionsUI : MenuBase
     /// </summary>
     private void OptionChanged(MenuOptions option, float axis, int min = 0, int max = 1, int[] values = null)
     {
-        // With a values table the stored number is an index, so the caller's min and max are
-        // replaced by the table's index range.
+        // With a values table the stored number is an index, so the caller's min becomes the index
+        // of the first entry that reaches it, and max the table's last index.
         if (values != null)
         {
-            min = 0;
+            min = System.Array.FindIndex(values, v => v >= min);
             max = values.Length - 1;
         }
 

@@ -117,7 +117,7 @@ public class PF_GameSetupPlayer : PunBehaviour
             // player selecting.
             if (PF_GameSetupUI.instance.SelectCharacter(playerSlot, characterSlot))
             {
-                state = State.READY;
+                CurrentState = State.READY;
                 // A ready player leaves the back button's list, and BackDelegate adds them again.
                 PF_GameSetupUI.instance.BackButton.RemovePlayer(player);
             }

@@ -406,11 +406,11 @@ public class PF_GameSetupUI : MenuBase
             profileNames = new List<string>(ES2.LoadArray<string>(GameManager.GetProfilesFilePath() + "?tag=Names",GameManager.Settings));    
         }
 
-        // One false flag is appended per name on every Enter, so after two entries with three
-        // names nameTaken holds six flags while profileNames holds three.
+        // Only names without a flag get a false one, so the flags of names already taken are kept
+        // when the screen is entered again.
         if (ProfileNames != null)
         {
-            foreach (string n in profileNames)
+            for (int n = nameTaken.Count; n < profileNames.Count; n++)
             {
                 nameTaken.Add(false);
             }
@@ -630,7 +630,7 @@ public class PF_GameSetupUI : MenuBase
                 // selecting, so later keyboard players are not checked.
                 if (setupPlayers[i].CurrentState != PF_GameSetupPlayer.State.SELECTING_CHARACTER) { break; }
                     SetCursorPosition(i, optionObjects[option].GetComponent<SquareNode>());
-                   SelectCharacter(i, currentCharacterSlot);
+                   SelectCharacter(i, setupPlayers[i].characterSlot);
             }
         }
     }
@@ -853,6 +853,7 @@ public class PF_GameSetupUI : MenuBase
     public void AddName(string s)
     {
         profileNames.Add(s);
+        nameTaken.Add(false);
         // The whole name list is rewritten under the same tag that Enter reads.
         ES2.Save(profileNames.ToArray(), GameManager.GetProfilesFilePath() + "?tag=Names",GameManager.Settings);
     }

@@ -75,7 +75,7 @@ public class PF_HowToPlayOptions : MenuBase
                 PhotonNetwork.offlineMode = true;
                 SaveController();
                 GameManager.SelectedMode = "Tutorial";
-                GameManager.LoadLevel("PF_Gameplay", false);
+                GameManager.LoadLevel(tutorialScene, false);
                 break;
 
             case (int)MenuOptions.RULES:

@@ -59,8 +59,10 @@ public class PF_OptionsMenu : MenuBase
             {
                 // Approximately compares within a tiny tolerance, so 1920x1080 (1.777...) matches
                 // a 16:9 entry (16/9 = 1.777...). The break keeps a resolution that matches two
-                // ratios from being added twice.
-                if (Mathf.Approximately((float)Screen.resolutions[i].width / (float)Screen.resolutions[i].height, GameManager.SupportedAspectRatios[j].x / GameManager.SupportedAspectRatios[j].y))
+                // ratios from being added twice, and a size already listed at another refresh rate
+                // is not added again.
+                if (Mathf.Approximately((float)Screen.resolutions[i].width / (float)Screen.resolutions[i].height, GameManager.SupportedAspectRatios[j].x / GameManager.SupportedAspectRatios[j].y)
+                    && !resolutionsList.Exists(r => r.width == Screen.resolutions[i].width && r.height == Screen.resolutions[i].height))
                 {
                     resolutionsList.Add(Screen.resolutions[i]);
                     break;

@@ -52,6 +52,21 @@ public class ControlProfileTests
         Assert.Contains("ControlMapper/Attack/Button: Y\n", screen);
     }
 
+    /// <summary>A name typed on the keyboard at Versus setup is listed when the profile list opens again, and can be picked.</summary>
+    [Fact]
+    public void NameAddedAtSetupIsListedAndPicked()
+    {
+        var c = new List<string> { "press kb Return", "press kb Return", "wait 0.5", "press kb Return", "wait 0.3", "press kb Tab", "wait 0.3",
+            "press kb Return", "wait 0.5", "press kb Return", "wait 1" };
+        // "a", then down to done.
+        foreach (string k in "D D D R R s".Split(' '))
+            c.AddRange(new[] { "press kb " + Key(k), "wait 0.2" });
+        c.AddRange(new[] { "wait 0.3", "press kb Tab", "wait 0.3", "screen", "press kb DownArrow", "wait 0.3", "press kb Return", "wait 0.3", "screen" });
+        string[] screens = HostRun.Screens(HostRun.Play(HostRun.NewDataFolder(), c.ToArray()));
+        Assert.Contains("ProfileName(Clone)/nameText: a\n", screens[0]);
+        Assert.DoesNotContain("ProfileSelection", screens[1]);
+    }
+
     static string Key(string k) => k == "s" ? "Return" : k == "U" ? "UpArrow" : k == "D" ? "DownArrow" : k == "L" ? "LeftArrow" : "RightArrow";
 
     /// <summary>Presses the key on each cell along the cursor's column, then lets any wave land.</summary>

@@ -23,6 +23,8 @@ public class PracticeTests
 
         Assert.Contains("Canvas/GameSetup/Player2/Panel/characterNameLabel: GANGSTER", screens[0]);
         Assert.Contains("Canvas/GameSetup/AIDifficulty/aiLevelText: NORMAL", screens[0]);
+        // The human's pick is ready and its panel shows the ready prompts.
+        Assert.Contains("Canvas/GameSetup/Player1/Panel/Instructions1: SUBMIT: START", screens[0]);
         Assert.Contains("Canvas/StageSelect/levelNameLabel: Training", screens[1]);
         Assert.Contains("Canvas/StageSelect/Rules/Points/Value: 2", screens[1]);
         Assert.Contains("scene: PF_Gameplay", screens[2]);

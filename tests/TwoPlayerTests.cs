@@ -31,4 +31,21 @@ public class TwoPlayerTests
         Assert.Contains("UI/PauseMenu/Title: PAUSED", screens[4]);
         Assert.Contains("Canvas/MainMenu/Play: PLAY", screens[5]);
     }
+
+    /// <summary>
+    /// The joystick starts Versus (player 1), the keyboard joins as player 2 and picks GANGSTER by a
+    /// pointer click on its tile: player 2 is ready with it, player 1 still picks, and both start.
+    /// </summary>
+    [Fact]
+    public void KeyboardOnSecondSeatPicksATileByPointer()
+    {
+        string[] screens = HostRun.Screens(HostRun.Play(HostRun.NewDataFolder(),
+            "connect joy", "press kb Return", "wait 0.3", "press kb Escape", "wait 0.3", "press joy1 A", "wait 0.3", "press joy1 A", "wait 0.5",
+            "press kb Return", "wait 0.3", "click Gangster", "wait 0.3", "screen", "press joy1 A", "wait 0.3", "press kb Return", "wait 0.5", "screen"));
+
+        Assert.Contains("Canvas/GameSetup/Player2/Panel/characterNameLabel: GANGSTER", screens[0]);
+        Assert.Contains("Canvas/GameSetup/Player2/Panel/readyLabel/Text: READY!", screens[0]);
+        Assert.DoesNotContain("Canvas/GameSetup/Player1/Panel/readyLabel", screens[0]);
+        Assert.Contains("Canvas/StageSelect/", screens[1]);
+    }
 }
