@@ -237,7 +237,7 @@ public class PF_AI : MonoBehaviour {
         }
 
         if (currentMove.moveType != ActionState.NONE && currentMove.moveType != ActionState.WAIT) {
-            // If the path is empty or missing, nextMoveQ stays true and planning is tried again.
+            // If the path is missing, nextMoveQ stays true and planning is tried again.
             if(MoveToCell(currentMove.cells[0])) {
                 nextMoveQ = false;
             }
@@ -265,7 +265,8 @@ public class PF_AI : MonoBehaviour {
             return true;
         }
         
-        return false;
+        // An empty path: the character already stands on the destination.
+        return true;
     }
 
     #endregion
@@ -653,8 +654,8 @@ public class PF_AI : MonoBehaviour {
 
         for(int i = 0; i < currentCellGroups.Count; i++) {
             if(currentCellGroups[i][0].block.blockColor == maxGroupOverall[0].block.blockColor &&
-                currentCellGroups[i].Count < minGroupSameColor.Count &&
-                currentCellGroups[i][0] != minGroupSameColor[0]) {
+                currentCellGroups[i].Count <= minGroupSameColor.Count &&
+                currentCellGroups[i][0] != maxGroupOverall[0]) {
                 minGroupSameColor = currentCellGroups[i];
             }
         }

@@ -93,6 +93,7 @@ public class PF_Character_Chameleon : PF_Character {
                 AudioManager.PlayOneShot(PF_SoundBank.instance.blockSwap);
 
                 curCell.block.SetColor(currentPaintColor);
+                currentPaints--;
 
                 // Runs after SetColor so the wild-block pass sees the new color.
                 PF_Playfield.UpdateWildBlocks(this);

@@ -4,7 +4,7 @@ using DG.Tweening;
 
 /// <summary>
 /// Large attacks blacken a random opposing block. The special destroys every black block on that
-/// side.
+/// side that no barrier covers.
 /// </summary>
 public class PF_Character_Villain : PF_Character 
 {
@@ -122,9 +122,8 @@ public class PF_Character_Villain : PF_Character
 
                 // Stops tweens on the block before it is destroyed.
                 block[i].transform.DOKill();
+                block[i].DestroyBlock(); 
             }
-            // Black blocks behind a barrier are still destroyed, just without a projectile.
-            block[i].DestroyBlock(); 
         }
     }
 

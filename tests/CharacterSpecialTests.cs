@@ -7,7 +7,8 @@ using Type = PF_Character.CharacterType;
 /// <summary>
 /// Issue 22: each fighter's special in a versus match against an idle second player. The fighter
 /// is picked by typed presses, a group of the special's colour and cost is coloured in under the
-/// cursor through the board's own blocks, and a typed attack fires it.
+/// cursor through the board's own blocks, and a typed attack fires it. The computer's swaps are
+/// seen the same way in a practice match.
 /// </summary>
 [Collection("InProcess")]
 public class CharacterSpecialTests
@@ -78,6 +79,8 @@ public class CharacterSpecialTests
         Assert.Contains("left CHAMELEON: special_attack, meter 1.00", Special());
         Do("wait 0.5", "press kb RightArrow", "wait 0.3", "press kb X", "wait 0.1");
         Assert.Equal(PF_Block.BlockColor.RED, Block(2, 1).blockColor);
+        // Each paint spends one of the four charges.
+        Assert.Contains("left CHAMELEON: standing, meter 0.75", Do("screen"));
     }
 
     [Fact]
@@ -208,9 +211,39 @@ public class CharacterSpecialTests
         Play(Type.VILLAIN);
         Block(8, 2).SetColor(PF_Block.BlockColor.BLACK);
         Block(9, 5).SetColor(PF_Block.BlockColor.BLACK);
+        Block(10, 3).SetColor(PF_Block.BlockColor.BLACK);
+        Factory.Instantiate(Prefabs.Barrier).GetComponent<PF_Barrier>().CreateBarrier(PF_Playfield.instance.GetCell(10, 3), 1);
         Special(0.5f);
         Assert.DoesNotContain(PF_Playfield.GetCellsForSide(PF_Character.Side.RIGHT), c => c.IsBlockValid() && c.block.blockColor == PF_Block.BlockColor.BLACK);
         Assert.Contains(Waves(), w => w.yCoord == 5);
+        // The black block behind the barrier is spared.
+        Assert.Equal(PF_Block.BlockColor.BLACK, Block(10, 3)?.blockColor);
+    }
+
+    /// <summary>
+    /// PRACTICE: before the computer's first plan its side holds lone blocks only, two of them
+    /// purple: the side's first cell and the one under its cursor. It brings its own purple block
+    /// beside the other, starting with the swap on the cell it stands on.
+    /// </summary>
+    [Fact]
+    public void TheComputerSwapsALoneBlockBesideItsTwin()
+    {
+        GameHost.Start(HostRun.NewDataFolder());
+        Do("press kb Return", "press kb DownArrow", "press kb DownArrow", "press kb DownArrow", "press kb Return",
+            "press kb Return", "press kb RightArrow", "press kb Return", "press kb Return", "press kb Return", "press kb Return");
+        for (int k = 0; k < 60 && (PF_GameplayManager.instance == null || PF_GameplayManager.State != PF_GameplayManager.GameState.PREGAME); k++)
+            Do("wait 0.1");
+        foe = PF_GameplayManager.Players[1];
+        PF_Block.BlockColor[] colors = { PF_Block.BlockColor.RED, PF_Block.BlockColor.GREEN, PF_Block.BlockColor.BLUE, PF_Block.BlockColor.YELLOW };
+        foreach (PF_Cell cell in PF_Playfield.GetCellsForSide(PF_Character.Side.RIGHT))
+            cell.block.SetColor(colors[(cell.xCoord + 2 * cell.yCoord) % 4]);
+        PF_Cell first = PF_Playfield.GetCellsForSide(PF_Character.Side.RIGHT)[0];
+        first.block.SetColor(PF_Block.BlockColor.PURPLE);
+        foe.CurCell.block.SetColor(PF_Block.BlockColor.PURPLE);
+        for (int t = 0; t < 80 && first.block.GroupSize < 2; t++)
+            Do("wait 0.1");
+        Assert.Equal(PF_Block.BlockColor.PURPLE, first.block.blockColor);
+        Assert.Equal(2, first.block.GroupSize);
     }
 
     [Fact]
