@@ -88,7 +88,7 @@ public class PF_CameraController : MonoBehaviour
 
         if (outTime > 0)
         {
-            fieldOfViewSequence.Append(myCamera.DOFieldOfView(fieldOfView, outTime)).SetDelay(pause);
+            fieldOfViewSequence.Append(myCamera.DOFieldOfView(fieldOfView, outTime));
         }
 
         fieldOfViewSequence.Play();

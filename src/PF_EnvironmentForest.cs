@@ -70,7 +70,10 @@ public class PF_EnvironmentForest : PF_Environment
     public override void RoundEnd()
     {
         base.RoundEnd();
-        StopWind();
+        // Only a blowing gust has wave speeds to restore; a calm phase just drops its pending
+        // transition.
+        if (windBlowing) StopWind();
+        else transition = false;
         StopWindEffect();
     }
 

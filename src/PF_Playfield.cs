@@ -151,7 +151,7 @@ public class PF_Playfield : MonoBehaviour
     public GameObject[] secondWindBanner;
     public GameObject[] suddenDeathTape;
     private Renderer[][] secondWindBannerRenderers;
-    private float secondWindSplit;
+    private float[] secondWindSplit;
     private float secondWindSplitSpeed = 2.0f;
     private Image[] secondWindFill;
     public GameObject[] winnerTape;
@@ -182,6 +182,7 @@ public class PF_Playfield : MonoBehaviour
         warningTapeStartPos = new Vector3[warningTape.Length];
         secondWindBannerRenderers = new Renderer[2][];
         secondWindFill = new Image[2];
+        secondWindSplit = new float[2];
 
         PlayfieldUpdatedDelegate = PlayfieldUpdatedCallback;
     }
@@ -397,12 +398,12 @@ public class PF_Playfield : MonoBehaviour
             List<PF_Block> blocksToDelay = new List<PF_Block>();
             for (int i = 0; i < cellsClearedThisFrame.Count; ++i)
             {
-                // The NORTH neighbour is read for its xCoord before the null check below, so a
-                // cleared cell with no neighbour above would throw here.
+                // The column is the cleared cell's own, so a cleared top cell with no neighbour
+                // above is counted too.
                 PF_Cell aboveNeighbor = cellsClearedThisFrame[i].GetNeighbor(SquareNode.Adjacency.NORTH);
 
-                if (!columnsToDelay.Contains(aboveNeighbor.xCoord))
-                    columnsToDelay.Add(aboveNeighbor.xCoord);
+                if (!columnsToDelay.Contains(cellsClearedThisFrame[i].xCoord))
+                    columnsToDelay.Add(cellsClearedThisFrame[i].xCoord);
 
                 if (aboveNeighbor != null && aboveNeighbor.block != null)
                 {
@@ -927,17 +928,18 @@ public class PF_Playfield : MonoBehaviour
     }
 
     //Uses the active character's spawn function if it has one.
-    //Otherwise spawns a new block in the first empty spawner above the cell.
+    //Otherwise spawns a new block in the first empty spawner from the cell up, so a cleared
+    //spawner under a full stack of spawners takes its own replacement.
     private PF_Block SpawnReplacementBlock(PF_Cell c)
     {
         if (PF_GameplayManager.GetActiveCharacterFromSide(c.GetSide()).SpawnBlockDelegate != null)
             return PF_GameplayManager.GetActiveCharacterFromSide(c.GetSide()).SpawnBlockDelegate(c);
         
         PF_Cell spawn = c;
-        do
+        while (spawn.block != null || !spawn.spawner)
         {
             spawn = (PF_Cell)spawn.neighbors[0];
-        } while ((spawn != null && spawn.block != null) || !spawn.spawner);
+        }
         return PF_GameplayManager.SpawnBlock(spawn);
     }
 
@@ -1081,25 +1083,25 @@ public class PF_Playfield : MonoBehaviour
 
     public static void EnableSecondWindBanner(int index)
     {
-        // secondWindSplit is shared by all indices, so starting a second banner while one is
-        // running restarts the first one's progress.
-        instance.secondWindSplit = 0.0f;
+        // Each index keeps its own split, so a second banner starting while one is running leaves
+        // the first one's progress alone.
+        instance.secondWindSplit[index] = 0.0f;
         instance.secondWindBanner[index].SetActive(true);
         instance.secondWindFill[index].gameObject.SetActive(false);
         for (int j = 0; j < instance.secondWindBannerRenderers[index].Length; ++j)
-            instance.secondWindBannerRenderers[index][j].material.SetFloat("_Split", instance.secondWindSplit);
+            instance.secondWindBannerRenderers[index][j].material.SetFloat("_Split", instance.secondWindSplit[index]);
         instance.StartCoroutine(instance.UpdateSecondWindSplit(index));
     }
 
     public IEnumerator UpdateSecondWindSplit(int index)
     {
-        while (secondWindSplit < 1.0f)
+        while (secondWindSplit[index] < 1.0f)
         {
             // At speed 2 the split fills in about half a second. The fill image appears only once
             // it reaches 1.
-            secondWindSplit += Time.deltaTime * secondWindSplitSpeed;
+            secondWindSplit[index] += Time.deltaTime * secondWindSplitSpeed;
             for (int j = 0; j < secondWindBannerRenderers[index].Length; ++j)
-                secondWindBannerRenderers[index][j].material.SetFloat("_Split", secondWindSplit);
+                secondWindBannerRenderers[index][j].material.SetFloat("_Split", secondWindSplit[index]);
             yield return new WaitForEndOfFrame();
         }
         instance.secondWindFill[index].gameObject.SetActive(true);

@@ -108,7 +108,6 @@ public class PF_StageSelectUI : MenuBase {
 		selectedNode = (SquareNode)stageGraph.nodes[0];
 		curSelection = selectedNode.GetComponent<PF_MainMenuButton>().buttonValue;
 		stageSelectCursor.SelectNode(selectedNode);
-		UpdateStageInfo(selectedNode.GetComponent<PF_StageSelectButton>());
 		inputDirection = new SquareNode.Adjacency[PF_GameSetupUI.instance.numHumanPlayers];
 		playerInputTimer = new float[PF_GameSetupUI.instance.numHumanPlayers];
 
@@ -126,6 +125,9 @@ public class PF_StageSelectUI : MenuBase {
 			gimmickMode = false;
 		}
 		UpdateGimmickModeUI();
+		// Drawn after the variant state is settled; this also narrows the mode toggle to the first
+		// stage's own support.
+		UpdateStageInfo(selectedNode.GetComponent<PF_StageSelectButton>());
 	}
 
 	public override void Exit() {
@@ -187,6 +189,10 @@ public class PF_StageSelectUI : MenuBase {
 	}
 
 	public void BackOutOfMenu() {
+		// Once a stage is selected the level is loading, so the menu stays.
+		if (stageSelected) {
+			return;
+		}
 		Exit();
 		PF_GameSetupUI.instance.Enter();
 		PF_GameSetupUI.instance.ShowStartGameLabel(true);

@@ -271,7 +271,7 @@ public class PF_Wave : SquareNode
         s.AppendInterval(delay);
         // The tween rises to 1.3 over three quarters of the duration, then settles back to 1 over
         // the last quarter.
-        s.Append(meshRoot.DOScaleY(1.3f, duration * .75f)).SetEase(Ease.OutQuad);
+        s.Append(meshRoot.DOScaleY(1.3f, duration * .75f).SetEase(Ease.OutQuad));
         s.Append(meshRoot.DOScaleY(1, duration * .25f));
         s.Play();
     }

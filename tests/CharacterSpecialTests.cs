@@ -211,6 +211,36 @@ public class CharacterSpecialTests
         Special(0.5f);
         Assert.DoesNotContain(PF_Playfield.GetCellsForSide(PF_Character.Side.RIGHT), c => c.IsBlockValid() && c.block.blockColor == PF_Block.BlockColor.BLACK);
         Assert.Contains(Waves(), w => w.yCoord == 5);
+        // The opponent clears a whole column just before the next special hits: the refill still
+        // stacked in the spawners above the board is harvested where it blackens, top and bottom.
+        Do("wait 1");
+        int x = foe.PosX;
+        for (int y = 0; y < 6; y++)
+            Block(x, y).SetColor(PF_Block.BlockColor.BLUE);
+        for (int n = 0; n < me.Specials[0].cost; n++)
+            Block(me.PosX + n / 5, n % 5).SetColor(me.Specials[0].color);
+        Do("wait 0.1", "press joy1 A", "wait 0.05", "press kb Z");
+        for (int t = 0; t < 10 && Block(x, 11) == null; t++)
+            Do("wait 0.0167");
+        Block(x, 6).SetColor(PF_Block.BlockColor.BLACK);
+        Block(x, 11).SetColor(PF_Block.BlockColor.BLACK);
+        Do("wait 1.5");
+        Assert.All(Enumerable.Range(0, 6), y => Assert.NotNull(Block(x, y)));
+    }
+
+    [Fact]
+    public void HypeZoomsTheCameraInAtOnce()
+    {
+        Play(Type.SENSEI);
+        // One attack on a group of 25 fills the meter.
+        for (int n = 0; n < 25; n++)
+            Block(n / 5, n % 5).SetColor(PF_Block.BlockColor.YELLOW);
+        Do("wait 0.1", "press kb Z", "wait 1");
+        Assert.True(me.SuperMeter >= 1f);
+        float fieldOfView = UnityEngine.Camera.main.fieldOfView;
+        // The hold between zooming in and out comes after the zoom-in, not before it.
+        Do("press kb C", "wait 0.1");
+        Assert.True(UnityEngine.Camera.main.fieldOfView < fieldOfView);
     }
 
     [Fact]
