@@ -53,9 +53,8 @@ public class PF_EndGameStatsUI : MonoBehaviour
     {
         if (playerKeys != null)
         {
-            // Loops over every slot and indexes Players by it, so it assumes a player in each
-            // slot.
-            for (int i = 0; i < playerStats.Length; i++)
+            // Slots beyond the player count stay empty; Show hides them.
+            for (int i = 0; i < playerStats.Length && i < PF_GameplayManager.Players.Length; i++)
             {
                 playerStats[i].Setup(PF_GameplayManager.Players[i], PF_StatsManager.CurrentRound.playerStats[i], playerKeys);
                 // Subscribes on every Setup, so repeated calls make the handler run more than once
@@ -89,7 +88,7 @@ public class PF_EndGameStatsUI : MonoBehaviour
         // Only humans vote; the decision waits until none is WAITING.
         bool b = true;
 
-        for (int i = 0; i < playerStats.Length; i++)
+        for (int i = 0; i < playerStats.Length && i < PF_GameplayManager.Players.Length; i++)
         {
             if (playerStats[i].MyPlayer.IsHuman)
             {

@@ -393,7 +393,8 @@ public class PF_GameModeStandard : PF_GameMode
     public override int GetXPReward()
     {
         // XP is one point per second played plus 20 per hit, capped at rounds times three round
-        // lengths; 95 s and 4 hits give 175, under a cap of 720 for 2 rounds of 120 s.
+        // lengths; 95 s and 4 hits give 175, under a cap of 720 for 2 rounds of 120 s. Rounds with
+        // no time limit have no cap.
         int timeXP = Mathf.CeilToInt(PF_StatsManager.GetStat<float>(PF_StatsManager.StatKey.GAME_DURATION));
         int hitXP = (PF_StatsManager.GetStat<int>(PF_StatsManager.StatKey.HITS_SCORED, 0) +
                      PF_StatsManager.GetStat<int>(PF_StatsManager.StatKey.HITS_SCORED, 1));
@@ -401,7 +402,7 @@ public class PF_GameModeStandard : PF_GameMode
         int expectedMinLength = (PF_StatsManager.GetStat<int>(PF_StatsManager.StatKey.ROUNDS_PLAYED)) * ((int)GetRoundTimeLimit() * 3);
 
         Debug.Log("XP Earned: Time: " + timeXP + " Hit: " + hitXP + " Max: " + expectedMinLength);
-        return Mathf.Min(timeXP + hitXP, expectedMinLength);
+        return infiniteTime ? timeXP + hitXP : Mathf.Min(timeXP + hitXP, expectedMinLength);
     }
 
     public override void WaveCrashed(PF_Wave w)
@@ -642,13 +643,18 @@ public class PF_GameModeStandard : PF_GameMode
             else // Time is up because the game is dragging
             {
                 timeUp = false;
-                if (PF_GameplayManager.Playfield.LinePosition >= startingLinePos)
+                if (PF_GameplayManager.Playfield.LinePosition > startingLinePos)
                 {
                     TeamWinsRound(GameManager.Inverted ? (int)PF_Character.Side.RIGHT : (int)PF_Character.Side.LEFT);
                 }
-                else if (PF_GameplayManager.Playfield.LinePosition <= startingLinePos)
+                else if (PF_GameplayManager.Playfield.LinePosition < startingLinePos)
                 {
                     TeamWinsRound(GameManager.Inverted ? (int)PF_Character.Side.LEFT : (int)PF_Character.Side.RIGHT);
+                }
+                else
+                {
+                    // A shield kept the line on its start, yet the hit still decides the round.
+                    TeamWinsRound(attacker.TeamSlot);
                 }
             }
 

@@ -277,6 +277,11 @@ public class PF_GameplayManager : Photon.PunBehaviour
         Rewired.ReInput.ControllerPreDisconnectEvent += OnControllerPreDisconnect;
     }
 
+    void OnDestroy()
+    {
+        Rewired.ReInput.ControllerPreDisconnectEvent -= OnControllerPreDisconnect;
+    }
+
     [PunRPC]
     private void SetupGameNetworked(int randomSeed)
     {
@@ -361,7 +366,7 @@ public class PF_GameplayManager : Photon.PunBehaviour
                 blockFallStop = 0; //reset block fall stop
 
                 // clear tiny waves (they will just cause timing errors)
-                for (int i = 0; i < waveList.Count; i++)
+                for (int i = waveList.Count - 1; i >= 0; i--)
                 {
                     if (waveList[i].meshRoot.localScale.x < 0.49f && waveList[i].CrashingWave == null)
                     {
@@ -483,8 +488,8 @@ public class PF_GameplayManager : Photon.PunBehaviour
     }
 
     /// <summary>
-    /// Pausing stores the current state in backupState and resuming restores it, so resume assumes
-    /// a matching earlier pause.
+    /// Pausing stores the current state in backupState, unless already paused, and resuming
+    /// restores it, so resume assumes an earlier pause.
     /// </summary>
     public static void SetPause(bool p)
     {
@@ -505,7 +510,8 @@ public class PF_GameplayManager : Photon.PunBehaviour
                 Time.timeScale = 0f;
             }
             
-            instance.backupState = State;
+            if (State != GameState.PAUSED)
+                instance.backupState = State;
             State = GameState.PAUSED;
 
             PF_InputManager.EnableMenuInputAll();
@@ -672,7 +678,7 @@ public class PF_GameplayManager : Photon.PunBehaviour
     private void SpawnOnNetwork(PF_Character.CharacterType character, int index, PF_Character.Side side, Vector3 pos, Quaternion rot, int id1)
     {
         GameObject g = InitializePlayer(GameManager.instance.characters[(int)character].gameObject, index, side);
-        g.GetComponent<PF_Character>().SelectedPalette = (int) GameManager.TransferData[PALETTE + 0];
+        g.GetComponent<PF_Character>().SelectedPalette = (int) GameManager.TransferData[PALETTE + index];
 
         PhotonView[] pv = g.GetComponentsInChildren<PhotonView>();
         pv[0].viewID = id1;

@@ -113,7 +113,7 @@ public class PF_UI : MonoBehaviour
             instance.playerHuds[c.TeamSlot].superMeterFill.color = instance.superActiveColor;
             instance.playerHuds[c.TeamSlot].superMeterFill.fillAmount = c.SuperTimerNorm();
 
-            if(instance.superReady.Length > 0) instance.superReady[c.PlayerSlot].SetActive(false);
+            if(instance.superReady.Length > 0) instance.superReady[c.TeamSlot].SetActive(false);
         }
         else
         {

@@ -13,9 +13,10 @@ public class StatsUnlockTests
         // Earlier matches left 480 XP, 20 short of level 1.
         File.WriteAllText(Path.Combine(data, "stats.txt"), "{\"XP\":480}");
         var match = new System.Collections.Generic.List<string>(Practice);
-        // Both Chameleons, normal computer; the rules set one point to win; Training.
+        // Both Chameleons, normal computer; the rules set one point to win and no time limit; Training.
         match.AddRange(new[] { "press kb Return", "wait 0.3", "press kb Return", "wait 0.3", "press kb Return", "wait 0.3", "press kb Return", "wait 0.3",
-            "press kb O", "wait 0.3", "press kb LeftArrow", "press kb Escape", "wait 0.3", "press kb Return", "wait 30", "screen" });
+            "press kb O", "wait 0.3", "press kb LeftArrow", "press kb DownArrow", "press kb RightArrow", "press kb RightArrow", "press kb RightArrow", "press kb RightArrow",
+            "press kb Escape", "wait 0.3", "press kb Return", "wait 30", "screen" });
         string end = HostRun.Screens(HostRun.Play(data, match.ToArray()))[0];
         Assert.Contains("GameStat2/value: 1", end);
         Assert.Contains("XP EARNED", end);
