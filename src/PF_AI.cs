@@ -90,7 +90,7 @@ public class PF_AI : MonoBehaviour {
         // This uses plain assignment rather than +=, so it replaces any input handler already on
         // the character instead of adding to it.
         character.ReceiveInputDelegate = UpdateInput;
-        character.MeterUpdateDelegate += MeterUpdateDelegate;
+        character.MeterUpdateDelegate += MeterUpdateCallback;
         character.SwapCommandDelegate += SwapCommandAIOverride;
         character.SpawnDelegate += OnSpawn;
 
@@ -365,7 +365,7 @@ public class PF_AI : MonoBehaviour {
         waitTimer = 0.0f;
     }
 
-    private void MeterUpdateDelegate() {
+    private void MeterUpdateCallback() {
         if (character.SuperReady) {
             character.SuperQ = true;
         }
@@ -605,8 +605,7 @@ public class PF_AI : MonoBehaviour {
 
     #region AI STATE FUNCTIONS
     private Move GetAttackMove() {
-        Move attack;
-        attack = new Move();
+        Move attack = new Move();
         attack.moveType = ActionState.ATTACK;
         attack.cells = new List<PF_Cell>();
         // The list always holds exactly one entry, which may be null, so the Count check below
@@ -626,8 +625,7 @@ public class PF_AI : MonoBehaviour {
 
     // For computer players all moves are swaps
     private Move GetSwapMove() {
-        Move swap;
-        swap = new Move();
+        Move swap = new Move();
         swap.moveType = ActionState.SWAP;
         swap.cells = new List<PF_Cell>();
         // This pick the maximum cell group and moves to it, kind of boring but usef for testing
@@ -684,9 +682,9 @@ public class PF_AI : MonoBehaviour {
         List<PF_Cell> workingCellsQ = PF_Playfield.GetCellsForSide(character.MySide);
                 
         // Swap the blocks junky style
-        PF_Block.BlockColor tempBlock = cellA.block.blockColor;
+        PF_Block.BlockColor tempColor = cellA.block.blockColor;
         cellA.block.blockColor = cellB.block.blockColor;
-        cellB.block.blockColor = tempBlock;
+        cellB.block.blockColor = tempColor;
 
         // Check how you'd do with that
 
@@ -694,7 +692,7 @@ public class PF_AI : MonoBehaviour {
 
         // Swap the blocks back junky style
         cellB.block.blockColor = cellA.block.blockColor;
-        cellA.block.blockColor = tempBlock;
+        cellA.block.blockColor = tempColor;
 
         return swapValue - currentBoardValue;                             
     }

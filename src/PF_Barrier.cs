@@ -269,12 +269,12 @@ public class PF_Barrier : MonoBehaviour
     {
         // Barriers farther than the one column next to the line pull the barriers behind them one
         // cell toward the line to close the gap; the columns next to the line do not.
-        int direction = myCell.xCoord - PF_GameplayManager.Playfield.LinePosition;
-        if (direction >= 1)
+        int offsetFromLine = myCell.xCoord - PF_GameplayManager.Playfield.LinePosition;
+        if (offsetFromLine >= 1)
         {
             FillIn(-1);
         }
-        else if (direction <= -2)
+        else if (offsetFromLine <= -2)
         {
             FillIn(+1);
         }
@@ -360,9 +360,9 @@ public class PF_Barrier : MonoBehaviour
         SetSizeTicks(0);
     }
 
-    public void ShineEffect(float delay, float duration, float totalDuration, int direction)
+    public void ShineEffect(float delay, float duration, float totalDuration, int side)
     {
-        direction = direction == (int)PF_Character.Side.LEFT ? -1 : 1; // the caller passes (int)side
+        int direction = side == (int)PF_Character.Side.LEFT ? -1 : 1;
         // A negative direction flips the texture scale, so the start offset of 0.5 keeps the shine
         // sweeping across the same range.
         float initOffsetX = direction < 0 ? 0.5f : 0.0f;

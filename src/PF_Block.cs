@@ -198,28 +198,28 @@ public class PF_Block : MonoBehaviour {
 			} else {
 				// The cell is taken from the block's world position, so block.cell follows the
 				// block as it moves down.
-				PF_Cell c0 = PF_GameplayManager.Playfield.GetCell(transform.position);
-				SetCell( c0 );
+				PF_Cell cellAtPosition = PF_GameplayManager.Playfield.GetCell(transform.position);
+				SetCell( cellAtPosition );
 
 				// The landing checks only run once the remaining gap above the cell centre is
 				// within one step's distance.
 				if (transform.position.z - cell.transform.position.z <= Mathf.Abs( moveDistance ) ) {	// While falling, check to see if an obstacle is about to appear...
 					PF_Cell cellBelow = null;
-					if (c0) {
-						cellBelow = (PF_Cell)c0.neighbors[2];
+					if (cellAtPosition) {
+						cellBelow = cellAtPosition.GetNeighbor(PF_Cell.Adjacency.SOUTH);
 						// A missing or inactive cell below counts as the floor.
 						if ( cellBelow == null || !cellBelow.gameObject.activeSelf ) {
 							PF_Playfield.BlockDropped();
-							StopFall( c0 );
+							StopFall( cellAtPosition );
 							return;
 						}
 						if (CurrentlyFalling())	{
-							PF_Block b0 = cellBelow.block;
+							PF_Block blockBelow = cellBelow.block;
 							// The block only lands on a block below that is resting and active. A
 							// block that is falling itself does not stop it.
-							if (b0 && !b0.CurrentlyFalling() && b0.gameObject.activeSelf) {
+							if (blockBelow && !blockBelow.CurrentlyFalling() && blockBelow.gameObject.activeSelf) {
 								PF_Playfield.BlockDropped();
-								StopFall( c0 );
+								StopFall( cellAtPosition );
 								return;
 							}
 						}
@@ -230,7 +230,7 @@ public class PF_Block : MonoBehaviour {
 
 		if (!isFalling) {
 			// cell.neighbors is read here before the null check on cell that follows.
-			PF_Cell cellBelow = (PF_Cell)cell.neighbors[2];
+			PF_Cell cellBelow = cell.GetNeighbor(PF_Cell.Adjacency.SOUTH);
 			if ( cell != null && cellBelow != null && cellBelow.gameObject.activeSelf ) {
 			} else if ( wasFalling && PF_GameplayManager.State == PF_GameplayManager.GameState.PLAYING && !cell.spawner ) {
 				// The fall-stop notice goes out only on the frame the block came to rest, only
@@ -376,20 +376,18 @@ public class PF_Block : MonoBehaviour {
 		PF_Cell endCell = cell;
 		startCell.ClearCell();
 
-		// The scan walks through neighbour 2, which is treated as "below" here, until it reaches a
-		// filled cell or the edge.
-		while (endCell.GetNeighbor(2) != null && !endCell.GetNeighbor(2).IsCellFilled())
+		// The scan walks down until it reaches a filled cell or the edge.
+		while (endCell.GetNeighbor(PF_Cell.Adjacency.SOUTH) != null && !endCell.GetNeighbor(PF_Cell.Adjacency.SOUTH).IsCellFilled())
 		{
-			endCell = endCell.GetNeighbor(2);
+			endCell = endCell.GetNeighbor(PF_Cell.Adjacency.SOUTH);
 		}
 				
 		PF_Playfield.BlockInstantDropped();
 		StopFall(endCell);
 		
-		// Neighbour 0 is treated as "above". The block stacked there drops next, so a column
-		// collapses from the bottom up in one frame.
-		if (startCell.GetNeighbor(0) != null && startCell.GetNeighbor(0).IsCellFilled()) {
-			startCell.GetNeighbor(0).block.InstantDrop();
+		// The block stacked above drops next, so a column collapses from the bottom up in one frame.
+		if (startCell.GetNeighbor(PF_Cell.Adjacency.NORTH) != null && startCell.GetNeighbor(PF_Cell.Adjacency.NORTH).IsCellFilled()) {
+			startCell.GetNeighbor(PF_Cell.Adjacency.NORTH).block.InstantDrop();
 		}
 	}
 	
@@ -415,8 +413,6 @@ public class PF_Block : MonoBehaviour {
 			return;
 		}
 
-		PF_GameplayManager.GameState state = PF_GameplayManager.State;
-		
 		cell.ClearCell();
 	}
 	
@@ -458,9 +454,9 @@ public class PF_Block : MonoBehaviour {
 		
 		while (neighborsToTest.Count > 0) {
 			for (int x = 0; x < neighborsToTest[0].cell.neighbors.Length; x++) {
-				PF_Cell thisCell = neighborsToTest[0].cell.GetNeighbor(x);
-				if (thisCell != null && thisCell.IsBlockValid()) {
-					PF_Block potentiallyNewBlock = thisCell.block;
+				PF_Cell neighborCell = neighborsToTest[0].cell.GetNeighbor(x);
+				if (neighborCell != null && neighborCell.IsBlockValid()) {
+					PF_Block potentiallyNewBlock = neighborCell.block;
 					
 					// Each match is tested against the seed block's colour. If that colour is
 					// WILD, every valid neighbour matches.
@@ -502,14 +498,14 @@ public class PF_Block : MonoBehaviour {
 		
 		while (neighborsToTest.Count > 0) {
 			for (int x = 0; x < neighborsToTest[0].cell.neighbors.Length; x++) {
-				PF_Cell thisCell = neighborsToTest[0].cell.GetNeighbor(x);
-				if (thisCell != null && thisCell.IsBlockValid() && !thisCell.spawner) {
-					PF_Block potentiallyNewBlock = thisCell.block;
+				PF_Cell neighborCell = neighborsToTest[0].cell.GetNeighbor(x);
+				if (neighborCell != null && neighborCell.IsBlockValid() && !neighborCell.spawner) {
+					PF_Block potentiallyNewBlock = neighborCell.block;
 					
 					if (potentiallyNewBlock.ColorEquals(testColor)) {
 						if (!group.Contains(potentiallyNewBlock) && !neighborsToTest.Contains(potentiallyNewBlock)) {
 							nWave = Factory.Instantiate(wavePrefab).GetComponent <PF_Wave>();
-							nWave.SetCell(thisCell);
+							nWave.SetCell(neighborCell);
 
 							// nextWaves runs in step with neighborsToTest, so nextWaves[0] is the
 							// wave of the block being expanded. Each new wave links back to it.
