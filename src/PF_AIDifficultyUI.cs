@@ -90,7 +90,7 @@ public class PF_AIDifficultyUI : MonoBehaviour {
     public void DifficultyConfirmed()
     {
         // Stored boxed, so readers must unbox it as int.
-        GameManager.TransferData["AILevel"] = (object)aiLevel;
+        GameManager.TransferData["AILevel"] = aiLevel;
 
         arrows.SetActive(false);
         enabled = false;
@@ -115,8 +115,7 @@ public class PF_AIDifficultyUI : MonoBehaviour {
 
     private void ReceiveInput()
     {
-        float dpad = 0;
-        dpad = Rewired.ReInput.players.GetPlayer(0).GetAxis("Horizontal");
+        float dpad = Rewired.ReInput.players.GetPlayer(0).GetAxis("Horizontal");
         int dpadDir = 0;
         // Axis values within ±0.1 count as centred.
         if (dpad > .1f)

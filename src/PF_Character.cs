@@ -524,7 +524,7 @@ public abstract class PF_Character : MonoBehaviour
     }
 
     /// <summary>
-    /// What the winner says at the end of a match. No quotes are known, so every winner says the same plain line.
+    /// What the winner says at the end of a match; every winner says the same plain line.
     /// </summary>
     public string GetWinQuote(CharacterType opponent)
     {
@@ -563,7 +563,7 @@ public abstract class PF_Character : MonoBehaviour
 
     public int GetIndexFromSide()
     {
-        return MySide == Side.LEFT ? 0 : 1;
+        return MySide == Side.LEFT ? PF_GameplayManager.LEFT : PF_GameplayManager.RIGHT;
     }
 
     /// <summary>
@@ -867,7 +867,7 @@ public abstract class PF_Character : MonoBehaviour
             return;
         }
 
-        PF_Cell target = curCell.GetNeighbor((SquareNode.Adjacency)(int)d);
+        PF_Cell target = curCell.GetNeighbor((SquareNode.Adjacency)d);
         if (!CanWalkOnCell(target))
         {
             blockedDirection = d;

@@ -88,8 +88,7 @@ public class PF_CharacterSelectPanel : MonoBehaviour {
         randomDisplay.SetActive(false);
 
         //Change to use button sprite
-        Sprite characterSprite = currentButton.characterSprite;
-        characterPortrait.sprite = characterSprite;
+        characterPortrait.sprite = currentButton.characterSprite;
 
         portraitAnimator.runtimeAnimatorController = currentButton.characterAnimator;
         // The character needs at least one palette, and the first one's material is used.

@@ -97,8 +97,8 @@ public class PF_Character_Ghost : PF_Character {
         List<PF_Cell> cachedCells = new List<PF_Cell>();
 
         for ( int i = 0; i < cellTrail.Count; ++i ) {
-            if ( !cachedCells.Contains(cellTrail[i].c) ) {
-                cachedCells.Add(cellTrail[i].c);
+            if ( !cachedCells.Contains(cellTrail[i].cell) ) {
+                cachedCells.Add(cellTrail[i].cell);
             }
         }
 
@@ -131,12 +131,12 @@ public class PF_Character_Ghost : PF_Character {
         // Each distinct cell fires once, however often it was visited.
         for (int i = 0; i < cellTrail.Count; ++i) {
 
-			if ( !echoCells.Contains( cellTrail[i].c ) ) {
+			if ( !echoCells.Contains( cellTrail[i].cell ) ) {
 				// The returned object must hold a PF_Wave in its children, since its audio volume
 				// is set below.
-				var go = specials[0].Fire(this, cellTrail[i].c.xCoord, cellTrail[i].c.yCoord, false);
+				var go = specials[0].Fire(this, cellTrail[i].cell.xCoord, cellTrail[i].cell.yCoord, false);
 				echoWaves.Add(go.GetComponentInChildren<PF_Wave>());
-				echoCells.Add(cellTrail[i].c);
+				echoCells.Add(cellTrail[i].cell);
 			}
         }
 
@@ -292,12 +292,12 @@ public class PF_Character_Ghost : PF_Character {
 /// </summary>
 class CellTrailStep
 {
-	public PF_Cell c;
+	public PF_Cell cell;
 	public float timestamp;
 
 	public CellTrailStep(PF_Cell cell)
     {
-		c = cell;
+		this.cell = cell;
 		timestamp = Time.time;
 	}
 }

@@ -23,7 +23,7 @@ public class PF_Character_Luchador : PF_Character {
 
     List<PF_Block> cachedSpecialBlocks = new List<PF_Block>();
 
-    float LEAP_DURATIONS = 1f;
+    float LEAP_DURATION = 1f;
     bool invuln = false;
 
     bool leaping = false;
@@ -135,10 +135,9 @@ public class PF_Character_Luchador : PF_Character {
 
     public void UpdateLeapPosition ()
     {
-        const float cachedDistance = LEAP_DISTANCE;
         // For example, a distance of 3 over a duration of 1 gives 3 units per second before
         // speedMod.
-        float leapSpeed = cachedDistance / LEAP_DURATIONS;
+        float leapSpeed = LEAP_DISTANCE / LEAP_DURATION;
 
         // The side sets the sign along x: -1 for LEFT, +1 for RIGHT.
         transform.position += (Vector3.right * (MySide == Side.LEFT ? -1 : 1) * Time.deltaTime * leapSpeed * speedMod);

@@ -35,7 +35,7 @@ public class PF_Character_Mama : PF_Character {
             // The meter appears only when charge crosses 0.45 upward. For example, 0.4 to 0.5
             // shows it, but 0.5 to 0.6 does not retrigger it.
             if(chargeAmount < NORMAL_ATTACK_CHARGE && value > NORMAL_ATTACK_CHARGE) {
-                chargeMeter.gameObject.SetActive(true);
+                chargeMeter.SetActive(true);
                 chargeAnim.SetTrigger("Reset");
                 chargeAnim.ResetTrigger("Exit");
             }
@@ -66,7 +66,7 @@ public class PF_Character_Mama : PF_Character {
             chargeMeter.transform.rotation = Quaternion.Euler(0f, 180f, 0f);
         }
 
-        chargeMeter.gameObject.SetActive(false);
+        chargeMeter.SetActive(false);
     }
 
     public override string GetDisplayName() { return "DARLENE"; }
@@ -188,7 +188,7 @@ public class PF_Character_Mama : PF_Character {
     public override void CharacterAnimationAction(int index) {
         if ( index == 0 ) {
             // Animation event 0 hides the charge meter.
-            chargeMeter.gameObject.SetActive(false);
+            chargeMeter.SetActive(false);
         }
     }
 

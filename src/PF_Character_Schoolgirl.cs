@@ -9,7 +9,7 @@ public class PF_Character_Schoolgirl : PF_Character
     public float delayBetweenWaves = 0.25f;
     private int[] wavePositions;
     private int waveNumber = 0;
-    public float currentBlocksSpeed = 0.1f;
+    public float currentBlocksSpeed = MIN_BLOCK_SPEED;
     private float speedDecayTimer;
     private const float BLOCK_SPEED_PER_MOVEMENT = 0.1f;
     private const float MAX_BLOCK_SPEED = 1.0f;

@@ -67,10 +67,10 @@ public class PF_Character_Villain : PF_Character
         {
             BlightABlock();
             // Shakes every black block, including the one just blighted.
-            PF_Block[] block = PF_Playfield.GetAllBlocksOfColor(OppositeSide(), blightColorList);
-            for (int i = 0; i < block.Length; i++)
+            PF_Block[] blackBlocks = PF_Playfield.GetAllBlocksOfColor(OppositeSide(), blightColorList);
+            for (int i = 0; i < blackBlocks.Length; i++)
             {
-                block[i].mesh.DOShakePosition(1.0f, new Vector3(0.07f, 0.0f, 0.07f), 30, 90, false, false);
+                blackBlocks[i].mesh.DOShakePosition(1.0f, new Vector3(0.07f, 0.0f, 0.07f), 30, 90, false, false);
             }
         }
     }
@@ -84,36 +84,36 @@ public class PF_Character_Villain : PF_Character
             PF_UnlockManager.UnlockAchievement("PLUS_ULTRA");
         }
         //ATTACK!
-        PF_Block[] block = PF_Playfield.GetAllBlocksOfColor(OppositeSide(), blightColorList);
-        if (block == null)
+        PF_Block[] blackBlocks = PF_Playfield.GetAllBlocksOfColor(OppositeSide(), blightColorList);
+        if (blackBlocks == null)
             return;
         // More than 10 black blocks at once unlocks, for humans only.
-        if (block.Length > 10 && IsHuman)
+        if (blackBlocks.Length > 10 && IsHuman)
         {
             PF_UnlockManager.UnlockAchievement("BELMONT_SPECIAL");
         }
-        for (int i = 0; i < block.Length; i++)
+        for (int i = 0; i < blackBlocks.Length; i++)
         {
             //Need to check barrier. Otherwise, we kill off enemy blocks while they are behind barriers.
-            if (block[i].cell.barrierState != PF_Cell.BarrierState.BLOCKED)
+            if (blackBlocks[i].cell.barrierState != PF_Cell.BarrierState.BLOCKED)
             {
                 if(useOldSpecial)
                 {
                     specials[0].speed = 0;
                 }
-                GameObject o = specials[0].Fire(this, block[i].cell.xCoord, block[i].cell.yCoord, false);
+                GameObject o = specials[0].Fire(this, blackBlocks[i].cell.xCoord, blackBlocks[i].cell.yCoord, false);
 
-                if (block.Length > 2)
+                if (blackBlocks.Length > 2)
                 {
                     // Splits volume across many projectiles, e.g. 6 blocks plays each at SfxVolume
                     // / 3.
-                    o.GetComponentInChildren<AudioSource>().volume = AudioManager.SfxVolume / (block.Length * 0.5f);
+                    o.GetComponentInChildren<AudioSource>().volume = AudioManager.SfxVolume / (blackBlocks.Length * 0.5f);
                 }
 
                 if (useOldSpecial)
                 {
                     //Do a grow and shrink
-                    Sequence s = DG.Tweening.DOTween.Sequence();
+                    Sequence s = DOTween.Sequence();
                     s.Append(o.transform.GetChild(0).DOScaleY(3, 0.1f));
                     s.AppendInterval(1.30f);
                     s.Append(o.transform.GetChild(0).DOScaleY(0.5f, 0.1f));
@@ -121,8 +121,8 @@ public class PF_Character_Villain : PF_Character
                 }
 
                 // Stops tweens on the block before it is destroyed.
-                block[i].transform.DOKill();
-                block[i].DestroyBlock(); 
+                blackBlocks[i].transform.DOKill();
+                blackBlocks[i].DestroyBlock(); 
             }
         }
     }

@@ -24,7 +24,7 @@ public class PF_ControlMappingMenu : MenuBase {
 
     private Mode mode;
 
-    # region Singeton Properties
+    # region Singleton Properties
 
     public List<string> ProfileNames
     {

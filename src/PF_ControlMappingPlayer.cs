@@ -6,7 +6,7 @@ using I2.Loc;
 public class PF_ControlMappingPlayer : MonoBehaviour
 {
     private PF_ControlMappingUI mapper;                 // Used for mapping keys
-    private PF_ProfileSelectionUI profileSelecter;      // Used for selecting new profiles
+    private PF_ProfileSelectionUI profileSelector;      // Used for selecting new profiles
     private PF_OnScreenKeyboard keyboard;
     public int playerSlot;
 
@@ -46,7 +46,7 @@ public class PF_ControlMappingPlayer : MonoBehaviour
         // value.
         player = ReInput.players.GetPlayer(playerSlot);
         mapper = GetComponentInChildren<PF_ControlMappingUI>();
-        profileSelecter = GetComponentInChildren<PF_ProfileSelectionUI>();
+        profileSelector = GetComponentInChildren<PF_ProfileSelectionUI>();
         keyboard = GetComponentInChildren<PF_OnScreenKeyboard>();
     }
 
@@ -91,7 +91,7 @@ public class PF_ControlMappingPlayer : MonoBehaviour
             // Frees the previously confirmed name before the list is shown, so it appears
             // available again.
             DeselectCurrentName();
-            profileSelecter.Show(parentMenu.ProfileNames.ToArray(), parentMenu.NameTaken.ToArray());
+            profileSelector.Show(parentMenu.ProfileNames.ToArray(), parentMenu.NameTaken.ToArray());
 
         }
         else if(s == DisplayState.MAP_INPUT)
@@ -131,7 +131,7 @@ public class PF_ControlMappingPlayer : MonoBehaviour
 
     public void UpdateTaken(bool[] taken)
     {
-        profileSelecter.UpdateTaken(taken);
+        profileSelector.UpdateTaken(taken);
     }
 
     public void OpenKeyboardForName()
@@ -154,7 +154,7 @@ public class PF_ControlMappingPlayer : MonoBehaviour
     {
         // Looks up by the selector's confirmed name rather than profileIndex; -1 (not found) means
         // nothing is released.
-        int i = parentMenu.ProfileNames.FindIndex(x => x == profileSelecter.ConfirmedName);
+        int i = parentMenu.ProfileNames.FindIndex(x => x == profileSelector.ConfirmedName);
         if(i >= 0)
         {
             parentMenu.NameSelected(i, false);
@@ -172,8 +172,8 @@ public class PF_ControlMappingPlayer : MonoBehaviour
     {
         // curSelection is offset by one, so selection 0 is not a name; at selection 0 the index
         // would be -1.
-        Debug.Log("Delete Name: " + parentMenu.ProfileNames[profileSelecter.curSelection-1]);
-        string del = parentMenu.ProfileNames[profileSelecter.curSelection - 1];
+        Debug.Log("Delete Name: " + parentMenu.ProfileNames[profileSelector.curSelection-1]);
+        string del = parentMenu.ProfileNames[profileSelector.curSelection - 1];
         parentMenu.DeleteName(del);
         (ReInput.userDataStore as Rewired.Data.UserDataStore_Profile).DeletePlayer(playerSlot, del);
         AudioManager.PlayOneShot2D(PF_SoundBank.instance.invalidSelection, true);
@@ -181,7 +181,7 @@ public class PF_ControlMappingPlayer : MonoBehaviour
 
     public void UpdateNames(string[] s, bool[] b)
     {
-        profileSelecter.SetupNames(s, b);
+        profileSelector.SetupNames(s, b);
     }
 
     public void MappingComplete()
@@ -199,7 +199,7 @@ public class PF_ControlMappingPlayer : MonoBehaviour
         else
         {
             // Set before entering MAP_INPUT, so mapper.Show loads the new profile s.
-            mapper.PlayerName = profileSelecter.ConfirmedName = profileName = s;
+            mapper.PlayerName = profileSelector.ConfirmedName = profileName = s;
             SetDisplayState(DisplayState.MAP_INPUT);
             parentMenu.AddName(s);
         }

@@ -90,7 +90,7 @@ public class PF_ControlMappingUI : MenuBase
 
     private void Awake()
     {
-        players = new System.Collections.Generic.List<Player>();
+        players = new List<Player>();
         players.Add(ReInput.players.GetPlayer(playerSlot));
 
         context = new InputMapper.Context();

@@ -39,14 +39,14 @@ public class PF_ConventionMenu : MenuBase
         SaveController();
         switch (option)
         {
-            case 0:
+            case (int)MenuOptions.SINGLES:
                 // Both local modes run Photon offline, so no connection is needed.
                 PhotonNetwork.offlineMode = true;
                 GameManager.SelectedMode = "Versus";
                 Exit();
                 PF_GameSetupUI.instance.Enter();
                 break;
-            case 1:
+            case (int)MenuOptions.DOUBLES:
                 PhotonNetwork.offlineMode = true;
                 GameManager.SelectedMode = "Doubles";
                 Exit();

@@ -134,8 +134,7 @@ public class PF_EndGamePlayerStatsUI : MonoBehaviour
             PF_XPUI.instance.ReceiveInput();
             return;
         }
-        float vAxis = 0;
-        vAxis = rewiredPlayer.GetAxis(VERTICAL_AXIS);
+        float vAxis = rewiredPlayer.GetAxis(VERTICAL_AXIS);
         // Axis dead zone of 0.2; pushing down moves content up, scrolling at 300 units per second.
         if (vAxis < -0.2f)
         {

@@ -86,7 +86,7 @@ public class PF_EndGameStatsUI : MonoBehaviour
     private void PlayerSelectedOption()
     {
         // Only humans vote; the decision waits until none is WAITING.
-        bool b = true;
+        bool allResponded = true;
 
         for (int i = 0; i < playerStats.Length && i < PF_GameplayManager.Players.Length; i++)
         {
@@ -94,7 +94,7 @@ public class PF_EndGameStatsUI : MonoBehaviour
             {
                 if (playerStats[i].Status ==  PlayerStatus.WAITING)
                 {
-                    b = false;
+                    allResponded = false;
                 }
                 else if(playerStats[i].Status == PlayerStatus.BACK_OUT)
                 {
@@ -103,7 +103,7 @@ public class PF_EndGameStatsUI : MonoBehaviour
             }
         }
 
-        if (b)
+        if (allResponded)
         {
             if(responseStatus == PlayerStatus.PLAY_AGAIN)
             {

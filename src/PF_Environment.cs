@@ -21,7 +21,7 @@ public class PF_Environment : MonoBehaviour
 
     public float currentSplit = 0.5f;
     float targetSplit = 0.5f;
-    const float SPLIT_SHIFT_RATE = 0.5f;
+    const float SPLIT_SHIFT_DURATION = 0.5f;
     float initialSplit;
     float splitLerp;
 
@@ -52,7 +52,7 @@ public class PF_Environment : MonoBehaviour
             splitLerp -= Time.deltaTime;
             // Progress is 1 - remaining/0.5, e.g. 0.25s left gives halfway between the start and
             // target splits.
-            currentSplit = Mathf.Clamp01(Mathf.Lerp(initialSplit, targetSplit, 1.0f - splitLerp/SPLIT_SHIFT_RATE));
+            currentSplit = Mathf.Clamp01(Mathf.Lerp(initialSplit, targetSplit, 1.0f - splitLerp/SPLIT_SHIFT_DURATION));
             SetMaterialSplits(currentSplit);
         }
     }
@@ -87,7 +87,7 @@ public class PF_Environment : MonoBehaviour
             // Starts from the current split, so a new move mid-transition continues smoothly.
             initialSplit = currentSplit;
             targetSplit = newSplit;
-            splitLerp = SPLIT_SHIFT_RATE;
+            splitLerp = SPLIT_SHIFT_DURATION;
     
         }
         else 

@@ -54,11 +54,11 @@ public class PF_EnvironmentFoodFest : PF_Environment
         if(Random.Range(0,2) == 0)
         {
              environmentAudio.clip = secondaryMusic;
-             GameManager.PlaySoundTrack(this.music);
+             GameManager.PlaySoundTrack(music);
         }
         else
         {
-            environmentAudio.clip = this.music;
+            environmentAudio.clip = music;
        
             GameManager.PlaySoundTrack(secondaryMusic);
         }

@@ -2,7 +2,7 @@ using UnityEngine;
 using DG.Tweening;
 
 /// <summary>
-/// While the wind blows, waves owned by the side at index (windDirection ? 0 : 1) move faster by
+/// While the wind blows, waves owned by the side (windDirection ? LEFT : RIGHT) move faster by
 /// speedMod and the other side's waves move slower, in alternating windy and calm phases.
 /// </summary>
 public class PF_EnvironmentForest : PF_Environment
@@ -108,7 +108,7 @@ public class PF_EnvironmentForest : PF_Environment
     {
         environmentAudio.Play();
         windTimer = Random.Range(windDurationMin, windDurationMax);
-        int index = windDirection ? 0 : 1;
+        int index = windDirection ? PF_GameplayManager.LEFT : PF_GameplayManager.RIGHT;
         leafParticles[index].Play();
 
         foreach (PF_Wave wave in PF_GameplayManager.WaveList)
@@ -130,7 +130,7 @@ public class PF_EnvironmentForest : PF_Environment
         environmentAudio.volume = 0;
         windTimer = Random.Range(windDelayMin, windDelayMax);
         windBlowing = false;
-        int index = windDirection ? 0 : 1;
+        int index = windDirection ? PF_GameplayManager.LEFT : PF_GameplayManager.RIGHT;
 
         foreach (PF_Wave wave in PF_GameplayManager.WaveList)
         {
@@ -160,7 +160,7 @@ public class PF_EnvironmentForest : PF_Environment
 
     private void StartWindEffect()
     {
-        int index = windDirection ? 0 : 1;
+        int index = windDirection ? PF_GameplayManager.LEFT : PF_GameplayManager.RIGHT;
         leafParticles[index].Play();
         environmentAudio.DOFade(1, transitionDelay);
     }
@@ -170,7 +170,7 @@ public class PF_EnvironmentForest : PF_Environment
         if (!windBlowing)
             return;
 
-        int index = windDirection ? 0 : 1;
+        int index = windDirection ? PF_GameplayManager.LEFT : PF_GameplayManager.RIGHT;
         // The side comes from waves[0], so the array must not be empty and all waves in it are
         // treated as one owner's.
         float speed = waves[0].Owner.GetIndexFromSide() == index ? 1 + speedMod : 1 - speedMod;

@@ -182,7 +182,7 @@ public class PF_EnvironmentManager : MonoBehaviour
     {
         // This looks up the name with GetEnvironmentPrefabName, not environmentPaths, so the two
         // can point to different prefabs.
-        string envPrefabName = GetEnvironmentPrefabName(((PF_Environment.EnvironmentType)GetSelectedStageID()));
+        string envPrefabName = GetEnvironmentPrefabName((PF_Environment.EnvironmentType)GetSelectedStageID());
         return Resources.Load("Environments/" + envPrefabName) as GameObject;
     }
 
