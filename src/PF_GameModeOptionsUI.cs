@@ -272,12 +272,12 @@ public class PF_GameModeOptionsUI : MenuBase
     {
         base.ReceiveInput();
 
-        float mostExtremeAxis = 0;
+        float activeAxis = 0;
 
         foreach (Player player in players)
         {
             float axis = player.GetAxis("Horizontal");
-            mostExtremeAxis = axis;
+            activeAxis = axis;
 
             if (player.GetButtonDown("Submit"))
             {
@@ -296,12 +296,12 @@ public class PF_GameModeOptionsUI : MenuBase
         }
 
         // Dead zone of 0.2. A held stick steps once, then again every optionChangeDelay (0.5 s).
-        if (Mathf.Abs(mostExtremeAxis) > 0.2f)
+        if (Mathf.Abs(activeAxis) > 0.2f)
         {
             // RESET has no handler, so sideways input on that row is ignored.
             if (optionChangeTimer <= 0 && curSelection < OptionChange.Length)
             {
-                OptionChange[curSelection].Invoke(mostExtremeAxis);
+                OptionChange[curSelection].Invoke(activeAxis);
                 optionChangeTimer = optionChangeDelay;
             }
         }
@@ -690,12 +690,12 @@ public class PF_GameModeOptionsUI : MenuBase
             return "Hyperspeed";
         }
 
-        if (StartingSpeed > 0 || MaxSpeed > BOARD_WIDTH_MIN)
+        if (StartingSpeed > 0 || MaxSpeed > defaultSettings[(int)MenuOptions.MAX_SPEED])
         {
             return "High Speed";
         }
         
-        if (MaxSpeed < BOARD_WIDTH_MIN)
+        if (MaxSpeed < defaultSettings[(int)MenuOptions.MAX_SPEED])
         {
             return "Slow";
         }

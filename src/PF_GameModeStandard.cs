@@ -134,7 +134,7 @@ public class PF_GameModeStandard : PF_GameMode
         for (int i = 0; i < PF_GameplayManager.Players.Length; i++)
         {
             // Even player slots go to the left team and odd slots to the right.
-            PF_GameplayManager.InitializePlayer((GameObject)GameManager.TransferData["CharacterSelection" + i], i, (PF_Character.Side)((i % 2 == 0) ? PF_GameplayManager.LEFT : PF_GameplayManager.RIGHT));
+            PF_GameplayManager.InitializePlayer((GameObject)GameManager.TransferData["CharacterSelection" + i], i, (i % 2 == 0) ? PF_Character.Side.LEFT : PF_Character.Side.RIGHT);
             PF_GameplayManager.Players[i].SelectedPalette = (int)GameManager.TransferData["Palette" + i];
             if (GameManager.TransferData.ContainsKey("ControllerAssignment" + i))
             {
@@ -189,7 +189,7 @@ public class PF_GameModeStandard : PF_GameMode
             for (int i = 0; i < PF_GameplayManager.Players.Length; i += 1)
             {
                 // Online, only slot 0 is on the left and every other slot is on the right.
-                PF_GameplayManager.SpawnPlayerEverywhere((GameObject)GameManager.TransferData["CharacterSelection" + i], i, (PF_Character.Side)((i == 0) ? PF_GameplayManager.LEFT : PF_GameplayManager.RIGHT));
+                PF_GameplayManager.SpawnPlayerEverywhere((GameObject)GameManager.TransferData["CharacterSelection" + i], i, (i == 0) ? PF_Character.Side.LEFT : PF_Character.Side.RIGHT);
             }
         }
         // Online matches are always counted as two humans playing the best of three rounds.
@@ -399,10 +399,10 @@ public class PF_GameModeStandard : PF_GameMode
         int hitXP = (PF_StatsManager.GetStat<int>(PF_StatsManager.StatKey.HITS_SCORED, 0) +
                      PF_StatsManager.GetStat<int>(PF_StatsManager.StatKey.HITS_SCORED, 1));
         hitXP *= 20;
-        int expectedMinLength = (PF_StatsManager.GetStat<int>(PF_StatsManager.StatKey.ROUNDS_PLAYED)) * ((int)GetRoundTimeLimit() * 3);
+        int xpCap = (PF_StatsManager.GetStat<int>(PF_StatsManager.StatKey.ROUNDS_PLAYED)) * ((int)GetRoundTimeLimit() * 3);
 
-        Debug.Log("XP Earned: Time: " + timeXP + " Hit: " + hitXP + " Max: " + expectedMinLength);
-        return infiniteTime ? timeXP + hitXP : Mathf.Min(timeXP + hitXP, expectedMinLength);
+        Debug.Log("XP Earned: Time: " + timeXP + " Hit: " + hitXP + " Max: " + xpCap);
+        return infiniteTime ? timeXP + hitXP : Mathf.Min(timeXP + hitXP, xpCap);
     }
 
     public override void WaveCrashed(PF_Wave w)
@@ -567,15 +567,15 @@ public class PF_GameModeStandard : PF_GameMode
         if (hit)
         {
             // Move game line closer to the player and update text accordingly
-            int multiplier = ((target.MySide == PF_Character.Side.LEFT ? -1 : 1) * attacker.SpacesPerHit);
-            multiplier *= GameManager.Inverted ? -1 : 1;
-            int newLinePosition = PF_GameplayManager.Playfield.LinePosition + multiplier;
+            int lineShift = ((target.MySide == PF_Character.Side.LEFT ? -1 : 1) * attacker.SpacesPerHit);
+            lineShift *= GameManager.Inverted ? -1 : 1;
+            int newLinePosition = PF_GameplayManager.Playfield.LinePosition + lineShift;
 
             // A shield standing on the line's new position absorbs the push, so the line stays
             // put, yet the attacker below still scores the hit and the stat.
             if (!HitShield(target.Team.TeamSlot, newLinePosition))
             {
-                PF_GameplayManager.Playfield.ShiftLine(multiplier);
+                PF_GameplayManager.Playfield.ShiftLine(lineShift);
             }
             attacker.ScoreHit();
             PF_UI.TakeHitEffect(target.PlayerSlot);
@@ -662,11 +662,11 @@ public class PF_GameModeStandard : PF_GameMode
             {
                 // When a round is won, the drawn line moves to a playfield edge; otherwise it
                 // follows the line's new position.
-                PF_EnvironmentManager.instance.SetLinePosition(GameManager.Inverted ? (int)PF_Character.Side.LEFT : PF_GameplayManager.Playfield.Width, true);
+                PF_EnvironmentManager.instance.SetLinePosition(GameManager.Inverted ? 0 : PF_GameplayManager.Playfield.Width, true);
             }
             else if (DidPlayerWin((int)PF_Character.Side.RIGHT))
             {
-                PF_EnvironmentManager.instance.SetLinePosition(GameManager.Inverted ? PF_GameplayManager.Playfield.Width : (int)PF_Character.Side.LEFT, true);
+                PF_EnvironmentManager.instance.SetLinePosition(GameManager.Inverted ? PF_GameplayManager.Playfield.Width : 0, true);
             }
             else
             {
@@ -731,7 +731,7 @@ public class PF_GameModeStandard : PF_GameMode
     private void TeamWinsRound(int teamIndex)
     {
         roundsWon[teamIndex]++;
-        PF_UI.RoundWon((int)teamIndex);
+        PF_UI.RoundWon(teamIndex);
         PF_GameplayManager.Teams[teamIndex].Victory();
         // The losing team is told whether the loss came from time running out.
         PF_GameplayManager.Teams[PF_GameplayManager.GetOppositePlayerIndex(teamIndex)].Defeat(timeUp);
@@ -762,18 +762,18 @@ public class PF_GameModeStandard : PF_GameMode
         WrapupGame();
     }
 
-    private void TeamExitDangerZone(int player, bool secondWind = false)
+    private void TeamExitDangerZone(int teamIndex, bool secondWind = false)
     {
-        PF_Team team = PF_GameplayManager.Teams[player];
+        PF_Team team = PF_GameplayManager.Teams[teamIndex];
         // Danger time is logged on every exit, even when it is zero.
-        PF_StatsManager.LogStatAdditive(PF_StatsManager.StatKey.TIME_IN_DANGERZONE, team.DangerTime, player);
+        PF_StatsManager.LogStatAdditive(PF_StatsManager.StatKey.TIME_IN_DANGERZONE, team.DangerTime, teamIndex);
         if (secondWind && team.DangerTime > 0)
         {
             // Enter the second wind and exit hype zone 1
             float windLength = Mathf.Lerp(minSecondWindTime, maxSecondWindTime, Mathf.Clamp01(team.DangerTime / maxDangerTime));
             team.EnterSecondWind(windLength);
-            PF_UI.AddPopup(player, PF_PopupGroup.PopupEvents.SECOND_WIND);
-            PF_UI.EnableSecondWindBanner(player);
+            PF_UI.AddPopup(teamIndex, PF_PopupGroup.PopupEvents.SECOND_WIND);
+            PF_UI.EnableSecondWindBanner(teamIndex);
         }
         team.ExitDangerZone();
     }
@@ -793,7 +793,7 @@ public class PF_GameModeStandard : PF_GameMode
 
     private bool RoundOver()
     {
-        return !(gameResult == Result.NONE);
+        return gameResult != Result.NONE;
     }
 
     public void UpdateSpeedLevel(float change)

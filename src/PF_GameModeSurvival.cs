@@ -277,7 +277,7 @@ public class PF_GameModeSurvival : PF_GameMode
       }
 
       int finalScoreValue = (int)(value * finalScoreMultiplier);
-      score += (int) (value * finalScoreMultiplier);
+      score += finalScoreValue;
 
       scoreDisplay.AddScorePopup(message, finalScoreValue);
    }
@@ -620,19 +620,19 @@ public class PF_GameModeSurvival : PF_GameMode
 
       // This starts from the largest group and moves to any smaller group of the same color, so
       // the block taken out of its group comes from a smaller group when one exists.
-      List<PF_Cell> largestGroupOfSameColor = largestGroup;
+      List<PF_Cell> smallestGroupOfSameColor = largestGroup;
 
       for (int i = 0; i < currentCellGroups.Count; i++)
       {
-         if (currentCellGroups[i][0].block.ColorEquals(largestGroup[0].block.blockColor) && currentCellGroups[i].Count < largestGroupOfSameColor.Count && currentCellGroups[i][0] != largestGroupOfSameColor[0])
+         if (currentCellGroups[i][0].block.ColorEquals(largestGroup[0].block.blockColor) && currentCellGroups[i].Count < smallestGroupOfSameColor.Count && currentCellGroups[i][0] != smallestGroupOfSameColor[0])
          {
-            largestGroupOfSameColor = currentCellGroups[i];
+            smallestGroupOfSameColor = currentCellGroups[i];
          }
       }
 
       // This indexes element 0 and picks a random cell, so at least one block group must exist on
       // the enemy side before a swap.
-      swapCells[0] = largestGroupOfSameColor[UnityEngine.Random.Range(0, largestGroupOfSameColor.Count)];
+      swapCells[0] = smallestGroupOfSameColor[UnityEngine.Random.Range(0, smallestGroupOfSameColor.Count)];
 
       List<PF_Cell> availableCells = PF_Playfield.GetCellsAdjacentToGroup(largestGroup);
       if (availableCells.Count > 0)
@@ -740,7 +740,7 @@ public class PF_GameModeSurvival : PF_GameMode
             PF_EnvironmentManager.instance.SetLinePosition(PF_GameplayManager.instance.playfield.LinePosition, true);
          }
          // After a hit the next enemy action is pushed back 2 seconds of scaled timer time.
-         actionTimer += 2f;
+         actionTimer += DELAY_AFTER_HIT;
       }
       return hit;
    }

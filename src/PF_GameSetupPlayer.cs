@@ -192,7 +192,7 @@ public class PF_GameSetupPlayer : PunBehaviour
 
         if (SelectingCharacter)
         {
-            if (player.GetButtonDown("SwapPalette") && state == State.SELECTING_CHARACTER)
+            if (player.GetButtonDown("SwapPalette"))
             {
                 PF_GameSetupUI.instance.SwapPalette(characterSlot);
             }

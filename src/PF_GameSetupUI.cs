@@ -154,13 +154,13 @@ public class PF_GameSetupUI : MenuBase
     private void Awake()
     {
         characterGraph = GetComponentInChildren<SquareGraph>();
-        PF_CharacterSelectButton[] temp = GetComponentsInChildren<PF_CharacterSelectButton>();
+        PF_CharacterSelectButton[] buttons = GetComponentsInChildren<PF_CharacterSelectButton>();
         characterSelectButtons = new List<PF_CharacterSelectButton>();
-        for(int i = 0; i < temp.Length;i++)
+        for(int i = 0; i < buttons.Length;i++)
         {
-            if(temp[i].Available && temp[i].character != null)
+            if(buttons[i].Available && buttons[i].character != null)
             {
-                characterSelectButtons.Add(temp[i]);
+                characterSelectButtons.Add(buttons[i]);
             }
         }
         rules = GetComponentInChildren<PF_GameRulesUI>();
@@ -650,7 +650,7 @@ public class PF_GameSetupUI : MenuBase
     public void MoveCursor(int playerSlot, SquareNode.Adjacency direction)
     {
         // The direction enum value is used directly as the index into neighbors.
-        SetCursorPosition(playerSlot, (SquareNode) selectedNodes[playerSlot].neighbors[(int) direction]);
+        SetCursorPosition(playerSlot, selectedNodes[playerSlot].neighbors[(int) direction]);
     }
 
     private void SetCursorPosition(int playerSlot, SquareNode node)
@@ -715,7 +715,6 @@ public class PF_GameSetupUI : MenuBase
         else
         {
             characterPanels[playerSlot].SetCharacter(nodeObject);
-            Sprite s = nodeObject.characterSprite;
             if (highScorePanel != null)
             {
                 highScorePanel.gameObject.SetActive(selectMode == CharacterSelectMode.SINGLE_PLAYER);
@@ -802,12 +801,12 @@ public class PF_GameSetupUI : MenuBase
 
     public void SelectRandomCharacter(int playerSlot)
     {
-        PF_CharacterSelectButton character = null;
+        PF_CharacterSelectButton button = null;
         do
         {
-            character = characterSelectButtons[UnityEngine.Random.Range(0, characterSelectButtons.Count)];
-        } while (character.character == null || !character.Available);
-        SetCursorPosition(playerSlot, character.GetComponentInChildren<SquareNode>());
+            button = characterSelectButtons[UnityEngine.Random.Range(0, characterSelectButtons.Count)];
+        } while (button.character == null || !button.Available);
+        SetCursorPosition(playerSlot, button.GetComponentInChildren<SquareNode>());
     }
 
     public void SelectRandomCharacters()

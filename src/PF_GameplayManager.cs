@@ -453,7 +453,7 @@ public class PF_GameplayManager : Photon.PunBehaviour
     }
 
     /// <summary>
-    /// When neighbor 2 of the cell holds a block, the new block starts one unit above that block's
+    /// When the cell below holds a block, the new block starts one unit above that block's
     /// local position.
     /// </summary>
     public static PF_Block SpawnBlock(PF_Cell c)
@@ -461,9 +461,9 @@ public class PF_GameplayManager : Photon.PunBehaviour
         PF_Block b = Mode.SpawnBlock(c);
         AddBlock(b);
 
-        if (c.GetNeighbor(2) != null && c.GetNeighbor(2).block != null)
+        if (c.GetNeighbor(PF_Cell.Adjacency.SOUTH) != null && c.GetNeighbor(PF_Cell.Adjacency.SOUTH).block != null)
         {
-            Vector3 pos = c.GetNeighbor(2).block.transform.localPosition;
+            Vector3 pos = c.GetNeighbor(PF_Cell.Adjacency.SOUTH).block.transform.localPosition;
             pos.z += 1;
             b.transform.localPosition = pos;
         }
@@ -476,10 +476,7 @@ public class PF_GameplayManager : Photon.PunBehaviour
 
     public static GameObject SpawnWave(GameObject wavePrefab)
     {
-
-        GameObject g = Factory.Instantiate(wavePrefab);
-
-        return g;
+        return Factory.Instantiate(wavePrefab);
     }
 
     public static void TogglePause()
@@ -670,18 +667,18 @@ public class PF_GameplayManager : Photon.PunBehaviour
     {
         // The view ID is allocated once and sent to every peer so all copies share one PhotonView
         // id; buffering also replays the spawn to anyone who joins later.
-        int id1 = PhotonNetwork.AllocateViewID();
-        instance.GetComponent<PhotonView>().RPC("SpawnOnNetwork", PhotonTargets.AllBuffered, characterPrefab.GetComponent<PF_Character>().GetCharacterType(), index, side, instance.transform.position, instance.transform.rotation, id1);
+        int viewID = PhotonNetwork.AllocateViewID();
+        instance.GetComponent<PhotonView>().RPC("SpawnOnNetwork", PhotonTargets.AllBuffered, characterPrefab.GetComponent<PF_Character>().GetCharacterType(), index, side, instance.transform.position, instance.transform.rotation, viewID);
     }
 
     [PunRPC]
-    private void SpawnOnNetwork(PF_Character.CharacterType character, int index, PF_Character.Side side, Vector3 pos, Quaternion rot, int id1)
+    private void SpawnOnNetwork(PF_Character.CharacterType character, int index, PF_Character.Side side, Vector3 pos, Quaternion rot, int viewID)
     {
         GameObject g = InitializePlayer(GameManager.instance.characters[(int)character].gameObject, index, side);
         g.GetComponent<PF_Character>().SelectedPalette = (int) GameManager.TransferData[PALETTE + index];
 
         PhotonView[] pv = g.GetComponentsInChildren<PhotonView>();
-        pv[0].viewID = id1;
+        pv[0].viewID = viewID;
         // Slot 0 is owned by Photon player ID 1, slot 1 by ID 2, and so on; only the owning peer
         // assigns a controller.
         pv[0].ownerId = index + 1;
@@ -742,13 +739,13 @@ public class PF_GameplayManager : Photon.PunBehaviour
 
     public static PF_Team GetTeamFromSide(PF_Character.Side side)
     {
-        // Any side other than LEFT resolves to Teams[1].
+        // Any side other than LEFT resolves to Teams[RIGHT].
         if(side == PF_Character.Side.LEFT)
         {
-            return Teams[0];
+            return Teams[LEFT];
         }
 
-        return Teams[1];
+        return Teams[RIGHT];
     }
 
     public static void SetAllSpeedLevels(float speed)
@@ -785,15 +782,15 @@ public class PF_GameplayManager : Photon.PunBehaviour
             WaveList.Remove(w);
         }
 
-        int xCoord = w.GetDirection == PF_Wave.Direction.LEFT ? 1 : 0;
+        int directionIndex = w.GetDirection == PF_Wave.Direction.LEFT ? 1 : 0;
         // The row is truncated, so yCoord 2.7 lands in row 2; waves outside the bounds are not
         // tracked in sortedWaveList.
         int yCoord = (int)w.yCoord;
-        if (xCoord >= 0 && xCoord < Playfield.Width && yCoord >= 0 && yCoord < Playfield.Height)
+        if (directionIndex >= 0 && directionIndex < Playfield.Width && yCoord >= 0 && yCoord < Playfield.Height)
         {
-            if (instance.sortedWaveList[xCoord, yCoord].Contains(w))
+            if (instance.sortedWaveList[directionIndex, yCoord].Contains(w))
             {
-                instance.sortedWaveList[xCoord, yCoord].Remove(w);
+                instance.sortedWaveList[directionIndex, yCoord].Remove(w);
             }
         }
 
@@ -803,11 +800,11 @@ public class PF_GameplayManager : Photon.PunBehaviour
     {
         WaveList.Add(w);
 
-        int xCoord = w.GetDirection == PF_Wave.Direction.LEFT ? 1 : 0;
+        int directionIndex = w.GetDirection == PF_Wave.Direction.LEFT ? 1 : 0;
         int yCoord = (int)w.yCoord;
-        if (xCoord >= 0 && xCoord < Playfield.Width && yCoord >= 0 && yCoord < Playfield.Height)
+        if (directionIndex >= 0 && directionIndex < Playfield.Width && yCoord >= 0 && yCoord < Playfield.Height)
         {
-            instance.sortedWaveList[xCoord, yCoord].Add(w);
+            instance.sortedWaveList[directionIndex, yCoord].Add(w);
         }
     }
 
@@ -830,13 +827,13 @@ public class PF_GameplayManager : Photon.PunBehaviour
         // Versus, Practice and Online share one prefab; any unlisted name returns null.
         switch (GameManager.TransferData["SelectedMode"].ToString())
         {
-            case "Versus": return modePrefabs[0];
-            case "Practice": return modePrefabs[0];
-            case "Endless": return modePrefabs[2];
-            case "Tutorial": return modePrefabs[1];
-            case "Targets": return modePrefabs[3];
-            case "Online": return modePrefabs[0];
-            case "Doubles": return modePrefabs[4];
+            case "Versus": return modePrefabs[(int)GameMode.STANDARD];
+            case "Practice": return modePrefabs[(int)GameMode.STANDARD];
+            case "Endless": return modePrefabs[(int)GameMode.SURVIVAL];
+            case "Tutorial": return modePrefabs[(int)GameMode.TUTORIAL];
+            case "Targets": return modePrefabs[(int)GameMode.TARGETS];
+            case "Online": return modePrefabs[(int)GameMode.STANDARD];
+            case "Doubles": return modePrefabs[(int)GameMode.TAG_TEAM];
         }
 
         return null;
