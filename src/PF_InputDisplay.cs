@@ -5,7 +5,7 @@ public class PF_InputDisplay : MonoBehaviour
 {
     /// <summary>
     /// Order must match Inputs (ATTACK, SWAP, HYPE, CANCEL_SWAP, MOVE). ShowInputs addresses
-    /// elements 0 to 4 by position, so fewer than five elements throws.
+    /// elements by Inputs value, so fewer than five elements throws.
     /// </summary>
     public ControllerInputDisplay[] inputDisplayElements;
 
@@ -31,11 +31,11 @@ public class PF_InputDisplay : MonoBehaviour
         // The root is activated first so the overlay is visible. Each flag then shows or hides one
         // hint.
         gameObject.SetActive(true);
-        inputDisplayElements[0].gameObject.SetActive(attack);
-        inputDisplayElements[1].gameObject.SetActive(swap);
-        inputDisplayElements[2].gameObject.SetActive(hype);
-        inputDisplayElements[3].gameObject.SetActive(cancel);
-        inputDisplayElements[4].gameObject.SetActive(move);
+        inputDisplayElements[(int)Inputs.ATTACK].gameObject.SetActive(attack);
+        inputDisplayElements[(int)Inputs.SWAP].gameObject.SetActive(swap);
+        inputDisplayElements[(int)Inputs.HYPE].gameObject.SetActive(hype);
+        inputDisplayElements[(int)Inputs.CANCEL_SWAP].gameObject.SetActive(cancel);
+        inputDisplayElements[(int)Inputs.MOVE].gameObject.SetActive(move);
     }
 
     public void HideInputs()

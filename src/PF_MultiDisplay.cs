@@ -7,10 +7,10 @@ public class PF_MultiDisplay : MonoBehaviour
     public TextMeshProUGUI multiLabel;
     public Transform multiRoot;
 
-    public void SetMulti(float f, bool animate = false)
+    public void SetMulti(float multiplier, bool animate = false)
     {
         // Always shows one decimal place: 2 becomes "2.0X" and 1.5 becomes "1.5X".
-        multiLabel.text = "" + f.ToString("0.0") + "X";
+        multiLabel.text = multiplier.ToString("0.0") + "X";
 
         if(animate)
         {

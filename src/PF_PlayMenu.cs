@@ -139,8 +139,7 @@ public class PF_PlayMenu : MenuBase {
 		// once against the final set of visible icons.
 		playerImages[0].transform.parent.GetComponent<HorizontalLayoutGroup>().enabled = false;
 
-		int i = 0;
-		for (; i < playerImages.Length; i++){
+		for (int i = 0; i < playerImages.Length; i++){
 			// Shows the first numberOfPlayers[s] icons. For 2 players, icons 0 and 1 are active
 			// and the rest are hidden.
 			playerImages[i].SetActive((i <= numberOfPlayers[s] - 1));

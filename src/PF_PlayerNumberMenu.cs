@@ -101,11 +101,11 @@ public class PF_PlayerNumberMenu : MenuBase {
 		// A missing neighbor blocks the move. The sound plays only when the neighbor is a
 		// different node.
 		if (selectedNode.neighbors[(int)direction] != null){
-			if (selectedNode != (SquareNode)selectedNode.neighbors[(int)direction]){
+			if (selectedNode != selectedNode.neighbors[(int)direction]){
 				AudioManager.PlayOneShot2D(moveCursorSound);
 			}
 
-        	selectedNode = (SquareNode)selectedNode.neighbors[(int)direction];
+        	selectedNode = selectedNode.neighbors[(int)direction];
         	selectedButton = selectedNode.content.GetComponent<Button>();
         	// curSelection comes from the button's buttonValue, not from the node's place in the
         	// grid.

@@ -701,14 +701,14 @@ public class PF_Playfield : MonoBehaviour
                     PF_Character playerChar = null;
                     if (currentBlockGroup[i].GetSide() == PF_Character.Side.LEFT)
                     {
-                        playerChar = PF_GameplayManager.GetActiveCharacterFromTeam(0);
+                        playerChar = PF_GameplayManager.GetActiveCharacterFromTeam(PF_GameplayManager.LEFT);
                     }
                     else
                     {
                         // On the right side an outline is considered only when player 1 has at
                         // least one special.
                         if(PF_GameplayManager.Players[1] != null && PF_GameplayManager.Players[1].Specials != null && PF_GameplayManager.Players[1].Specials.Length > 0)
-                            playerChar = PF_GameplayManager.GetActiveCharacterFromTeam(1);
+                            playerChar = PF_GameplayManager.GetActiveCharacterFromTeam(PF_GameplayManager.RIGHT);
                     }
 
                     if (playerChar != null && playerChar.IsSpecialCostMet(currentBlockGroup[i]))
@@ -732,7 +732,7 @@ public class PF_Playfield : MonoBehaviour
                 blockGroupChecker.Remove(currentBlockGroup[i]);
             }
 
-            int side = currentBlockGroup[0].GetSide() == PF_Character.Side.LEFT ? 0 : 1;
+            int side = currentBlockGroup[0].GetSide() == PF_Character.Side.LEFT ? PF_GameplayManager.LEFT : PF_GameplayManager.RIGHT;
 
             // The insert index ends up after the last group that is strictly larger. Equal-sized
             // groups therefore keep discovery order. For example, sizes [5,3,3] plus a new 3 give
@@ -785,14 +785,15 @@ public class PF_Playfield : MonoBehaviour
     }
 
     /// <summary>
-    /// h gives the shield count per player and must not exceed the number of shield positions.
-    /// Shields sit one to h columns from the centre, on the side that matches inversion.
+    /// shieldsPerSide gives the shield count per player and must not exceed the number of shield
+    /// positions. Shields sit one to shieldsPerSide columns from the centre, on the side that
+    /// matches inversion.
     /// </summary>
-    public PF_HandicapShield[,] SetupShields(int[] h)
+    public PF_HandicapShield[,] SetupShields(int[] shieldsPerSide)
     {
         PF_HandicapShield[,] shields = new PF_HandicapShield[2,leftShieldPositions.Length];  
 
-        for (int i = 0; i < h[0]; i++)
+        for (int i = 0; i < shieldsPerSide[0]; i++)
         {
             GameObject curShield = Instantiate<GameObject>(shieldPrefab, GameManager.Inverted ? rightShieldPositions[i] : leftShieldPositions[i], false);
             shields[0, i] = curShield.GetComponent<PF_HandicapShield>();
@@ -801,7 +802,7 @@ public class PF_Playfield : MonoBehaviour
             else
                 shields[0, i].Setup(PF_Character.Side.LEFT, grid.width / 2 - (i + 1));
         }
-        for (int i = 0; i < h[1]; i++)
+        for (int i = 0; i < shieldsPerSide[1]; i++)
         {
             GameObject curShield = Instantiate<GameObject>(shieldPrefab, GameManager.Inverted ? leftShieldPositions[i] : rightShieldPositions[i], false);
             shields[1, i] = curShield.GetComponent<PF_HandicapShield>();
@@ -840,7 +841,7 @@ public class PF_Playfield : MonoBehaviour
     /// </summary>
     public static PF_Block[] GetAllBlocksOfColor(PF_Character.Side side, List<PF_Block.BlockColor> colors, bool checkOutlineOverride = true, bool onlyValid = false)
     {
-        List<PF_Block> blocksToRecolor = new List<PF_Block>();
+        List<PF_Block> matchingBlocks = new List<PF_Block>();
 
         int minX = 0;
         int maxX = instance.grid.width;
@@ -854,12 +855,12 @@ public class PF_Playfield : MonoBehaviour
             foreach (PF_Block block in instance.activeBlocks[i])
                 if (colors.Contains(block.blockColor))
                     if ((!checkOutlineOverride || !block.OutlineOverride) && (block.cell.IsBlockValid() || !onlyValid))
-                        blocksToRecolor.Add(block);
+                        matchingBlocks.Add(block);
 
-        if (blocksToRecolor.Count == 0)
+        if (matchingBlocks.Count == 0)
             return null;
 
-        return blocksToRecolor.ToArray();
+        return matchingBlocks.ToArray();
     }
 
     public static void SwapBlocks(PF_Cell c1, PF_Cell c2)
@@ -938,7 +939,7 @@ public class PF_Playfield : MonoBehaviour
         PF_Cell spawn = c;
         while (spawn.block != null || !spawn.spawner)
         {
-            spawn = (PF_Cell)spawn.neighbors[0];
+            spawn = spawn.GetNeighbor(PF_Cell.Adjacency.NORTH);
         }
         return PF_GameplayManager.SpawnBlock(spawn);
     }
