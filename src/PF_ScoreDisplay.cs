@@ -84,7 +84,7 @@ public class PF_ScoreDisplay : MonoBehaviour {
 		// The first popup starts at popupSpawn. Later ones are placed spacing units below the
 		// last, so they queue beneath it.
 		if (scorePopupInstances.Count == 0){
-			popup.transform.position = popupSpawn.transform.position;
+			popup.transform.position = popupSpawn.position;
 		}
 		else{
 			popup.transform.localPosition = scorePopupInstances[scorePopupInstances.Count - 1].transform.localPosition + Vector3.down * spacing;

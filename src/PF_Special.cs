@@ -45,9 +45,9 @@ public class PF_Special : MonoBehaviour
             {
                 x -= waves[i].xCoord;
 
-                SquareNode tempNode = waves[i].neighbors[3];
-                waves[i].neighbors[3] = waves[i].neighbors[1];
-                waves[i].neighbors[1] = tempNode;
+                SquareNode tempNode = waves[i].neighbors[(int)SquareNode.Adjacency.WEST];
+                waves[i].neighbors[(int)SquareNode.Adjacency.WEST] = waves[i].neighbors[(int)SquareNode.Adjacency.EAST];
+                waves[i].neighbors[(int)SquareNode.Adjacency.EAST] = tempNode;
 
             }
 

@@ -105,7 +105,7 @@ public class PF_StageSelectUI : MenuBase {
 		// Every entry starts on the first graph node, and the input arrays are sized to the
 		// current number of human players. Update indexes these arrays for each human player, so
 		// Enter must run before the first Update.
-		selectedNode = (SquareNode)stageGraph.nodes[0];
+		selectedNode = stageGraph.nodes[0];
 		curSelection = selectedNode.GetComponent<PF_MainMenuButton>().buttonValue;
 		stageSelectCursor.SelectNode(selectedNode);
 		inputDirection = new SquareNode.Adjacency[PF_GameSetupUI.instance.numHumanPlayers];
@@ -148,7 +148,7 @@ public class PF_StageSelectUI : MenuBase {
 	void MoveCursor(SquareNode.Adjacency direction) {
 		// neighbors is indexed by the Adjacency value. NONE never reaches this call, because
 		// ReceiveInput only moves when the direction is not NONE.
-		SelectNode((SquareNode)selectedNode.neighbors[(int)direction]);
+		SelectNode(selectedNode.neighbors[(int)direction]);
 	}
 	
 	void SelectNode(SquareNode n) {

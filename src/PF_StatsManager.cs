@@ -408,24 +408,24 @@ public class PF_StatsManager : MonoBehaviour
         // Covers every enum value, so a new key is combined according to the lists it belongs to.
         StatKey[] statKeys = (StatKey[])Enum.GetValues(typeof(StatKey));
 
-        for (int key = 0; key < statKeys.Length; key++)
+        for (int i = 0; i < statKeys.Length; i++)
         {
-            Type statType = instance.GetStatType(statKeys[key]);
+            Type statType = instance.GetStatType(statKeys[i]);
 
-            bool isRoundStat = instance.roundKeys.Contains(statKeys[key]);
+            bool isRoundStat = instance.roundKeys.Contains(statKeys[i]);
             
 
-            if (instance.maxKeys.Contains(statKeys[key]))
+            if (instance.maxKeys.Contains(statKeys[i]))
             {
                 if (isRoundStat)
                 {
                     if (statType == typeof(int))
                     {
-                        LogStat(statKeys[key], GetMaxStatFromRounds<int>(statKeys[key]), -1);
+                        LogStat(statKeys[i], GetMaxStatFromRounds<int>(statKeys[i]), -1);
                     }
                     else if (statType == typeof(int))
                     {
-                        LogStat(statKeys[key], GetMaxStatFromRounds<float>(statKeys[key]), -1);
+                        LogStat(statKeys[i], GetMaxStatFromRounds<float>(statKeys[i]), -1);
                     }
                 }
                 else
@@ -434,11 +434,11 @@ public class PF_StatsManager : MonoBehaviour
                     {
                         if (statType == typeof(int))
                         {
-                            LogStat(statKeys[key], GetMaxStatFromRounds<int>(statKeys[key], j), j);
+                            LogStat(statKeys[i], GetMaxStatFromRounds<int>(statKeys[i], j), j);
                         }
                         else if (statType == typeof(int))
                         {
-                            LogStat(statKeys[key], GetMaxStatFromRounds<float>(statKeys[key], j), j);
+                            LogStat(statKeys[i], GetMaxStatFromRounds<float>(statKeys[i], j), j);
                         }
 
 
@@ -460,10 +460,10 @@ public class PF_StatsManager : MonoBehaviour
                 {
                     if (statType == typeof(int))
                     {
-                        LogStatAdditive(statKeys[key], rs.GetStat<int>(statKeys[key], -1), -1);
+                        LogStatAdditive(statKeys[i], rs.GetStat<int>(statKeys[i], -1), -1);
                     }
                     else if(statType == typeof(float)) {
-                        LogStatAdditive(statKeys[key], rs.GetStat<float>(statKeys[key], -1), -1);
+                        LogStatAdditive(statKeys[i], rs.GetStat<float>(statKeys[i], -1), -1);
                     }
                 }
                 continue;
@@ -476,11 +476,11 @@ public class PF_StatsManager : MonoBehaviour
                 {
                     if (statType == typeof(int))
                     {
-                        LogStatAdditive(statKeys[key], rs.GetStat<int>(statKeys[key], j), j);
+                        LogStatAdditive(statKeys[i], rs.GetStat<int>(statKeys[i], j), j);
                     }
                     else if (statType == typeof(float))
                     {
-                        LogStatAdditive(statKeys[key], rs.GetStat<float>(statKeys[key], j), j);
+                        LogStatAdditive(statKeys[i], rs.GetStat<float>(statKeys[i], j), j);
                     }
                 }
             }

@@ -79,16 +79,16 @@ public class PF_PlayerStats
 
     }
 
-    public PF_PlayerStats(int a, int s, int h, int w, int[] bc, int swaps, float ts, float td)
+    public PF_PlayerStats(int attacks, int superAttacks, int hypeActivated, int waveBlocksSent, int[] blocksCleared, int swapsMade, float timeSpentStandingStill, float timeInDangerZone)
     {
-        attacks = a;
-        superAttacks = s;
-        hypeActivated = h;
-        waveBlocksSent = w;
-        blocksCleared = bc;
-        swapsMade = swaps;
-        timeSpentStandingStill = ts;
-        timeInDangerZone = td;
+        this.attacks = attacks;
+        this.superAttacks = superAttacks;
+        this.hypeActivated = hypeActivated;
+        this.waveBlocksSent = waveBlocksSent;
+        this.blocksCleared = blocksCleared;
+        this.swapsMade = swapsMade;
+        this.timeSpentStandingStill = timeSpentStandingStill;
+        this.timeInDangerZone = timeInDangerZone;
     }
 
     /// <summary>
@@ -124,10 +124,10 @@ public class PF_GameStats
 
     }
 
-    public PF_GameStats(float gd, int rp)
+    public PF_GameStats(float gameDuration, int roundsPlayed)
     {
-        gameDuration = gd;
-        roundsPlayed = rp;
+        this.gameDuration = gameDuration;
+        this.roundsPlayed = roundsPlayed;
     }
 
     /// <summary>

@@ -191,18 +191,18 @@ public class PF_Team : MonoBehaviour
     public void PlayerHypeEnded(int playerSlot)
     {
         // Hype lines stay on while any member is still in hype.
-        bool endHype = false;
+        bool anyStillInHype = false;
 
         for(int i = 0; i < characters.Length; ++i)
         {
             if(characters != null && characters[i].IsHype)
             {
-                endHype = true;
+                anyStillInHype = true;
                 break;
             }
         }
 
-        if (!endHype)
+        if (!anyStillInHype)
         {
             PF_Playfield.EnableHypeLines(teamSlot, false);
         }

@@ -42,7 +42,7 @@ public class PF_Tutorial : PF_GameMode
     {
         PF_GameplayManager.Players = new PF_Character[2];
         PF_GameplayManager.SetTeamSize(1);
-        PF_GameplayManager.Teams[1].AddCharacter(environmentCharacter);
+        PF_GameplayManager.Teams[PF_GameplayManager.RIGHT].AddCharacter(environmentCharacter);
 
         PF_EnvironmentManager.instance.SetupEnvironment(PF_Environment.EnvironmentType.TRAINING, false);
     }

@@ -138,9 +138,9 @@ public class PF_UI : MonoBehaviour
         }
 	}
 	
-    public void EnableHypeReady(int characterSlot, bool enable = true)
+    public void EnableHypeReady(int teamSlot, bool enable = true)
     {
-        playerHuds[characterSlot].SetHypeReady(enable);
+        playerHuds[teamSlot].SetHypeReady(enable);
     }
     
 	public static void UpdateRoundLabel(int roundNumber)
@@ -397,14 +397,14 @@ public class PF_UI : MonoBehaviour
 
 	public static void UpdateTime(float time, bool countDown = true, bool bounceScale = false)
 	{
-		string oldScore = instance.roundTimeLabel.text;
+		string oldTimeText = instance.roundTimeLabel.text;
 		int seconds = 0;
 		// Counting down rounds up and counting up rounds down. With 4.2, a countdown shows 5 and a
 		// count-up shows 4.
 		if(countDown) seconds = Mathf.CeilToInt(time);
 		else seconds = Mathf.FloorToInt(time);
 		instance.roundTimeLabel.text = seconds.ToString(); 
-		if(countDown && oldScore != instance.roundTimeLabel.text)
+		if(countDown && oldTimeText != instance.roundTimeLabel.text)
 		{
 			// The punch and tick happen only in the last five seconds, once per displayed change.
 			// Reaching 0 plays the round-start sound instead.

@@ -131,13 +131,13 @@ public class PF_Wave : SquareNode
     virtual public void UpdateWave()
     {
         //Moving the wave down the field
-        Vector3 moveVector = transform.position;
-        float add = curMovementSpeed * Time.deltaTime;
+        Vector3 newPosition = transform.position;
+        float step = curMovementSpeed * Time.deltaTime;
 
         // Direction is -1 or 1, so this one line moves the wave either way along x.
         // distanceTravelled only counts the unsigned distance.
-        moveVector.x += add * (int)direction;
-        distanceTravelled += add;
+        newPosition.x += step * (int)direction;
+        distanceTravelled += step;
 
         //If we've moved to another cell, set the appropriate pointers
         if (distanceTravelled >= 1)
@@ -146,7 +146,7 @@ public class PF_Wave : SquareNode
             xCoord += (int)direction;
         }
 
-        transform.position = moveVector;
+        transform.position = newPosition;
 
         crashNeedsUpdating = true;
     }
@@ -349,7 +349,7 @@ public class PF_Wave : SquareNode
     {
         if (crashPrefab != null)
         {
-            crashEffect = Factory.Instantiate(crashPrefab, transform.position, meshRoot.transform.rotation);
+            crashEffect = Factory.Instantiate(crashPrefab, transform.position, meshRoot.rotation);
 
             crashEffect.GetComponent<TimedActivation>().enabled = true;
 
@@ -445,7 +445,7 @@ public class PF_Wave : SquareNode
         || (layer == LayerMask.NameToLayer("WallRight") && owner.MySide == PF_Character.Side.LEFT))
         {
             //If we have a barrier_maker
-            if (owner.BarriersEnabled == true)
+            if (owner.BarriersEnabled)
             {
                 //Grow or create barrier
                 PF_Barrier barrier = other.gameObject.GetComponent<PF_Barrier>();
@@ -477,7 +477,7 @@ public class PF_Wave : SquareNode
             // same frame state, the code below crashes them instead.
             if (w.parryFrame && !parryFrame)
             {
-                if (canBeParried == true)
+                if (canBeParried)
                 {
                     PF_GameplayManager.Mode.WaveParried(this);
 
@@ -597,11 +597,11 @@ public class PF_Wave : SquareNode
                 return;
             }
 
-            PF_Barrier rightWall = Factory.Instantiate(barrierPrefab).GetComponent<PF_Barrier>();
-            rightWall.CreateBarrier(targetCell, owner.StartingBarrierHeight);
+            PF_Barrier barrier = Factory.Instantiate(barrierPrefab).GetComponent<PF_Barrier>();
+            barrier.CreateBarrier(targetCell, owner.StartingBarrierHeight);
             PF_StatsManager.LogStatAdditive(PF_StatsManager.StatKey.BARRIER_LAYERS_FORMED, owner.StartingBarrierHeight, owner.TeamSlot);
 
-            rightWall.maxHeight = owner.MaxBarrierHeight;
+            barrier.maxHeight = owner.MaxBarrierHeight;
 
             // The wave is destroyed before the delegate is invoked, so listeners see it as already
             // gone.
@@ -669,13 +669,13 @@ public class PF_Wave : SquareNode
             return;
         }
 
-        Vector3 newScale = meshRoot.transform.localScale;
+        Vector3 newScale = meshRoot.localScale;
         newScale.x = scale;
-        meshRoot.transform.localScale = newScale;
+        meshRoot.localScale = newScale;
 
         //Readjusting the position so it doesn't go both ways
         float newX = (1 - scale) / 2;
-        Vector3 newPos = meshRoot.transform.localPosition;
+        Vector3 newPos = meshRoot.localPosition;
 
         if (direction == Direction.RIGHT)
         {
@@ -686,14 +686,14 @@ public class PF_Wave : SquareNode
             newPos.x = newX;
         }
 
-        meshRoot.transform.localPosition = newPos;
+        meshRoot.localPosition = newPos;
 
 
         Vector3 newColliderSize = GetComponent<Collider>().bounds.size;
         Vector3 newColliderCenter = ((BoxCollider)GetComponent<Collider>()).center;
         // The collider is kept at 90% of the mesh width and stays centred on the shifted mesh.
         newColliderSize.x = scale * 0.9f;
-        newColliderCenter.x = meshRoot.transform.localPosition.x;
+        newColliderCenter.x = meshRoot.localPosition.x;
         ((BoxCollider)GetComponent<Collider>()).size = newColliderSize;
         ((BoxCollider)GetComponent<Collider>()).center = newColliderCenter;
     }

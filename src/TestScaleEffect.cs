@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public class TestScaleEffect : MonoBehaviour 
 {
-    MeshRenderer r;
+    MeshRenderer meshRenderer;
 
     public float scaleSpeed = 1.0f;
     public float innerScale;
@@ -16,7 +16,7 @@ public class TestScaleEffect : MonoBehaviour
 
     void Awake()
     {
-        r = this.GetComponentInChildren<MeshRenderer>();
+        meshRenderer = GetComponentInChildren<MeshRenderer>();
         innerScaleTimer = innerScaleDelay;
     }
 
@@ -31,8 +31,8 @@ public class TestScaleEffect : MonoBehaviour
             // Climbs to 1 at innerScaleSpeed per second. At 0.2 that takes 5 seconds after the
             // delay.
             innerScale = Mathf.Clamp01(innerScale+innerScaleSpeed*Time.deltaTime);
-            r.material.SetFloat("_InnerScaleX", innerScale);
-            r.material.SetFloat("_InnerScaleY", innerScale);
+            meshRenderer.material.SetFloat("_InnerScaleX", innerScale);
+            meshRenderer.material.SetFloat("_InnerScaleY", innerScale);
         }
 
         if(Input.GetMouseButtonDown(0))
@@ -41,8 +41,8 @@ public class TestScaleEffect : MonoBehaviour
             transform.localScale = Vector3.zero;
             innerScale = 0.0f;
             innerScaleTimer = innerScaleDelay;
-            r.material.SetFloat("_InnerScaleX", innerScale);
-            r.material.SetFloat("_InnerScaleY", innerScale);
+            meshRenderer.material.SetFloat("_InnerScaleX", innerScale);
+            meshRenderer.material.SetFloat("_InnerScaleY", innerScale);
         }
     }
 }
