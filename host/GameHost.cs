@@ -35,24 +35,24 @@ public static class GameHost
 
     public static string Execute(string command)
     {
-        string[] w = command.Trim().Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
-        if (w.Length == 0 || Finished)
+        string[] words = command.Trim().Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+        if (words.Length == 0 || Finished)
             return "";
         string output = "";
         try
         {
-            switch (w[0].ToLowerInvariant())
+            switch (words[0].ToLowerInvariant())
             {
                 case "connect": output = HostInput.ConnectJoystick() + "\n"; break;
-                case "disconnect": HostInput.DisconnectJoystick(w[1]); break;
-                case "press": HostInput.Press(w[1], w[2]); Engine.Frame(); break;
-                case "hold": HostInput.Hold(w[1], w[2]); break;
-                case "release": HostInput.Release(w[1], w[2]); break;
-                case "axis": HostInput.SetAxis(w[1], w[2], Number(w[3])); break;
-                case "key": Engine.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), w[1], true)); break;
-                case "wait": Engine.RunSeconds(Number(w[1])); return Report("");
+                case "disconnect": HostInput.DisconnectJoystick(words[1]); break;
+                case "press": HostInput.Press(words[1], words[2]); Engine.Frame(); break;
+                case "hold": HostInput.Hold(words[1], words[2]); break;
+                case "release": HostInput.Release(words[1], words[2]); break;
+                case "axis": HostInput.SetAxis(words[1], words[2], Number(words[3])); break;
+                case "key": Engine.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true)); break;
+                case "wait": Engine.RunSeconds(Number(words[1])); return Report("");
                 case "screen": return Report(GameScreen.Render());
-                case "click": Click(w[1]); break;
+                case "click": Click(words[1]); break;
                 case "quit": Finished = true; return "";
                 default: return "unknown command: " + command.Trim() + "\n";
             }

@@ -19,8 +19,7 @@ public static class GameplayScene
         cameraObject.transform.localPosition = new Vector3(0, 6, -8);
         Camera camera = cameraObject.AddComponent<Camera>();
         cameraObject.AddComponent<AudioListener>();
-        PF_CameraController cameras = rig.AddComponent<PF_CameraController>();
-        cameras.myCamera = camera;
+        rig.AddComponent<PF_CameraController>().myCamera = camera;
 
         MainMenuScene.SoundBank(Root(roots, "SoundBank", false));
         GameUI(Root(roots, "UI", true));

@@ -82,10 +82,10 @@ public static class MainMenuScene
         }
 
         options.optionObjects = Rows(options.gameObject, "CONTROLS", "RESOLUTION", "FULLSCREEN", "SFX VOLUME", "MUSIC VOLUME");
-        options.resolution.transform.SetParent(options.optionObjects[1].transform, false);
-        options.fullScreenStatus.transform.SetParent(options.optionObjects[2].transform, false);
-        options.sfxSlider.transform.SetParent(options.optionObjects[3].transform, false);
-        options.musicSlider.transform.SetParent(options.optionObjects[4].transform, false);
+        options.resolution.transform.SetParent(options.optionObjects[(int)PF_OptionsMenu.MenuOptions.RESOLUTION].transform, false);
+        options.fullScreenStatus.transform.SetParent(options.optionObjects[(int)PF_OptionsMenu.MenuOptions.FULLSCREEN].transform, false);
+        options.sfxSlider.transform.SetParent(options.optionObjects[(int)PF_OptionsMenu.MenuOptions.SFX].transform, false);
+        options.musicSlider.transform.SetParent(options.optionObjects[(int)PF_OptionsMenu.MenuOptions.MUSIC].transform, false);
         options.sfxSlider.onValueChanged.AddListener(v => options.SFXSliderChange());
         options.musicSlider.onValueChanged.AddListener(v => options.MusicSliderChange());
 
@@ -335,14 +335,14 @@ public static class MainMenuScene
             mapper.playerSlot = i;
             mapper.parentMenu = menu;
             mapper.displayPanels = new GameObject[4];
-            mapper.displayPanels[0] = Label(seat, "PressAnyKey", "PRESS ANY BUTTON").gameObject;
-            mapper.displayPanels[1] = UI(seat, "Profiles");
-            mapper.displayPanels[2] = UI(seat, "Mapping");
-            mapper.displayPanels[3] = UI(seat, "Keyboard");
-            PF_ProfileSelectionUI profiles = Profiles(mapper.displayPanels[1], i, seat, "OpenKeyboardForName", "NameSelected", "BackPressed");
+            mapper.displayPanels[(int)PF_ControlMappingPlayer.DisplayState.PRESS_ANY_KEY] = Label(seat, "PressAnyKey", "PRESS ANY BUTTON").gameObject;
+            mapper.displayPanels[(int)PF_ControlMappingPlayer.DisplayState.SELECT_PROFILE] = UI(seat, "Profiles");
+            mapper.displayPanels[(int)PF_ControlMappingPlayer.DisplayState.MAP_INPUT] = UI(seat, "Mapping");
+            mapper.displayPanels[(int)PF_ControlMappingPlayer.DisplayState.KEYBOARD] = UI(seat, "Keyboard");
+            PF_ProfileSelectionUI profiles = Profiles(mapper.displayPanels[(int)PF_ControlMappingPlayer.DisplayState.SELECT_PROFILE], i, seat, "OpenKeyboardForName", "NameSelected", "BackPressed");
             Hold(profiles.gameObject, seat, "DeleteName").actionName = "SwapPalette";
-            Mapper(mapper.displayPanels[2], i, seat);
-            Keyboard(mapper.displayPanels[3], i, seat, "SubmitName", "CancelName");
+            Mapper(mapper.displayPanels[(int)PF_ControlMappingPlayer.DisplayState.MAP_INPUT], i, seat);
+            Keyboard(mapper.displayPanels[(int)PF_ControlMappingPlayer.DisplayState.KEYBOARD], i, seat, "SubmitName", "CancelName");
             menu.mappers[i] = mapper;
         }
     }
@@ -362,8 +362,8 @@ public static class MainMenuScene
         PF_ControlMappingUI mapper = Add<PF_ControlMappingUI>(UI(parent, "ControlMapper"));
         mapper.playerSlot = slot;
         mapper.optionObjects = Rows(mapper.gameObject, "ATTACK", "SWAP BLOCKS", "HYPE MODE", "CANCEL SWAP", "RESET TO DEFAULT", "CONFIRM");
-        mapper.buttonLabels = new TextMeshProUGUI[4];
-        for (int i = 0; i < 4; i++)
+        mapper.buttonLabels = new TextMeshProUGUI[(int)PF_ControlMappingUI.InputState.MAX];
+        for (int i = 0; i < mapper.buttonLabels.Length; i++)
             mapper.buttonLabels[i] = Label(mapper.optionObjects[i], "Button", "");
         if (owner != null)
         {
@@ -514,7 +514,7 @@ public static class Texts
 
     public static string[][] BioPages()
     {
-        System.Collections.Generic.List<string[]> pages = new System.Collections.Generic.List<string[]>();
+        List<string[]> pages = new List<string[]>();
         foreach (PF_Character c in Prefabs.Characters)
         {
             if (c.GetCharacterType() != PF_Character.CharacterType.TEST && c.GetCharacterType() != PF_Character.CharacterType.ENVIRONMENT)

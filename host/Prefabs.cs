@@ -31,7 +31,7 @@ public static partial class Prefabs
             BlockColors[i] = ColorTemplate((PF_Block.BlockColor)i);
         Block = BlockPrefab();
         Barrier = BarrierPrefab();
-        Wave = WavePrefab("Wave", New("Wave"));
+        Wave = WavePrefab(New("Wave"));
 
         ExplosionTrigger = New("ExplosionTrigger");
         Add<PF_ExplosionTrigger>(ExplosionTrigger);
@@ -157,7 +157,7 @@ public static partial class Prefabs
     /// A wave: a grid node that moves along its row, with a trigger box, its sound source and
     /// the mesh it shrinks in a crash.
     /// </summary>
-    static GameObject WavePrefab(string name, GameObject go, bool animal = false)
+    static GameObject WavePrefab(GameObject go, bool animal = false)
     {
         // The wave comes first, so its OnDestroy still finds the collider.
         PF_Wave wave = animal ? go.AddComponent<PF_AnimalWave>() : go.AddComponent<PF_Wave>();
@@ -205,8 +205,8 @@ public static partial class Prefabs
                 go.AddComponent<AudioSource>();
                 PF_EnvironmentPark park = go.AddComponent<PF_EnvironmentPark>();
                 park.secondaryMusic = Clip("Park Theme B", 120);
-                park.leftGimmickWavePrefab = WavePrefab("Animal Wave Left", New("AnimalWaveLeft"), true);
-                park.rightGimmickWavePrefab = WavePrefab("Animal Wave Right", New("AnimalWaveRight"), true);
+                park.leftGimmickWavePrefab = WavePrefab(New("AnimalWaveLeft"), true);
+                park.rightGimmickWavePrefab = WavePrefab(New("AnimalWaveRight"), true);
                 park.gimmickRandomBlock = Child(go, "GimmickBlocks").AddComponent<PooledRandomObject>();
                 List<GameObject> blocks = new List<GameObject>(BlockColors);
                 blocks.Add(ColorTemplate(PF_Block.BlockColor.GIMMICK));

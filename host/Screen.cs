@@ -80,12 +80,12 @@ public static class GameScreen
 
     static void Board(PF_Playfield field, StringBuilder sb)
     {
-        int left = Hits(0), right = Hits(1);
+        int left = Hits(PF_GameplayManager.LEFT), right = Hits(PF_GameplayManager.RIGHT);
         sb.Append("board: line ").Append(field.LinePosition).Append(" of ").Append(field.Width)
           .Append(", hits left ").Append(left).Append(" right ").Append(right);
         PF_HandicapShield[,] shields = field.handicapShields;
-        if (shields != null && (shields[0, 0] != null || shields[1, 0] != null))
-            sb.Append(", shields left ").Append(Shields(shields, 0)).Append(" right ").Append(Shields(shields, 1));
+        if (shields != null && (shields[PF_GameplayManager.LEFT, 0] != null || shields[PF_GameplayManager.RIGHT, 0] != null))
+            sb.Append(", shields left ").Append(Shields(shields, PF_GameplayManager.LEFT)).Append(" right ").Append(Shields(shields, PF_GameplayManager.RIGHT));
         sb.Append('\n');
         foreach (PF_Character c in PF_GameplayManager.Players)
         {

@@ -5,7 +5,7 @@ using Xunit;
 using Type = PF_Character.CharacterType;
 
 /// <summary>
-/// Issue 22: each fighter's special in a versus match against an idle second player. The fighter
+/// Each fighter's special in a versus match against an idle second player. The fighter
 /// is picked by typed presses, a group of the special's colour and cost is coloured in under the
 /// cursor through the board's own blocks, and a typed attack fires it. The computer's swaps are
 /// seen the same way in a practice match.

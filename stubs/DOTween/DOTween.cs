@@ -129,7 +129,7 @@ namespace DG.Tweening
                 if (Gone(t)) { t.active = false; continue; }
                 t.elapsed += dt;
                 try { if (t.elapsed >= t.delay) t.Run(t.elapsed - t.delay); }
-                catch (Exception e) { t.active = false; Engine.Exceptions.Add(e); Engine.Log.WriteLine("Exception: " + e); }
+                catch (Exception e) { t.active = false; Engine.ReportException(e); }
             }
             tweens.RemoveAll(t => !t.active);
         }

@@ -149,7 +149,7 @@ namespace UnityEngine
     /// Legacy animation: named clips (AddClip) played by Play(name), or the default clip by Play(). The default
     /// clip plays whenever the component is enabled (playAutomatically).
     /// </summary>
-    public class Animation : Behaviour, System.Collections.IEnumerable
+    public class Animation : Behaviour
     {
         readonly Dictionary<string, AnimationClip> named = new Dictionary<string, AnimationClip>();
         readonly ClipPlayer player = new ClipPlayer();
@@ -157,7 +157,6 @@ namespace UnityEngine
 
         public void AddClip(AnimationClip clip, string newName) { named[newName] = clip; }
         public AnimationClip GetClip(string name) { AnimationClip c; return named.TryGetValue(name, out c) ? c : null; }
-        public System.Collections.IEnumerator GetEnumerator() { return named.Values.ToList().GetEnumerator(); }
 
         public bool Play()
         {

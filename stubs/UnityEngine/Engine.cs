@@ -120,10 +120,9 @@ namespace UnityEngine
                     if (c is MonoBehaviour mb && mb.started && !mb.destroyed && mb.isActiveAndEnabled) running.Add(mb);
                 foreach (var mb in running)
                     if (!mb.destroyed && mb.isActiveAndEnabled) Msg.Call(mb, "Update");
-                int n;
                 RunInvokes();
                 RunCoroutines(false);
-                n = components.Count;
+                int n = components.Count;
                 for (int i = 0; i < n; i++)
                 {
                     var c = components[i];

@@ -80,7 +80,6 @@ namespace UnityEngine
         public static ScriptableObject CreateInstance(Type type)
         {
             var so = (ScriptableObject)Activator.CreateInstance(type, true);
-            so.objName = "";
             Msg.Call(so, "Awake");
             Msg.Call(so, "OnEnable");
             return so;

@@ -162,7 +162,7 @@ public class iTween
                 m.apply(p);
                 if (p >= 1) m.Finish();
             }
-            catch (Exception e) { m.alive = false; Engine.Exceptions.Add(e); Engine.Log.WriteLine("Exception: " + e); }
+            catch (Exception e) { m.alive = false; Engine.ReportException(e); }
         }
         motions.RemoveAll(m => !m.alive);
     }
